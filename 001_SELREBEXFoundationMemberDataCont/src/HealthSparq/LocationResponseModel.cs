@@ -1,0 +1,10 @@
+namespace SELREBEX.Foundation.Member.DataContracts.HealthSparq
+{
+    /// <summary>
+    /// Wraps a single provider detail response.
+    /// </summary>
+    public class LocationResponseModel
+    {
+        public ProviderModel Provider { get; set; }
+    }
+}

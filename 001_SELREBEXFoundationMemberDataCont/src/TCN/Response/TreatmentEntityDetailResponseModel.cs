@@ -1,0 +1,44 @@
+using System.Collections.Generic;
+using System.Linq;
+
+namespace SELREBEX.Foundation.Member.DataContracts.TCN.Response
+{
+    [System.Serializable]
+    public class Entity
+    {
+        public string EntityCode { get; set; }
+        public string Id { get; set; }
+        public string FullName { get; set; }
+        public string Type { get; set; }
+        public string Gender { get; set; }
+        public IEnumerable<string> Language { get; set; }
+        public string Email { get; set; }
+        public System.DateTime? BirthDate { get; set; }
+        public string Network { get; set; }
+        public IEnumerable<string> DomesticNetwork { get; set; }
+        public IEnumerable<string> Specialty { get; set; }
+        public IEnumerable<Affilation> Affiliation { get; set; }
+        public IEnumerable<PracticeLocation> PracticeLocation { get; set; }
+    }
+
+    /// <summary>
+    /// PreferredItems defaults to empty so it is never null on a new instance.
+    /// </summary>
+    [System.Serializable]
+    public class LocationAttribute
+    {
+        public string Key { get; set; }
+        public string Value { get; set; }
+        public string DisplayName { get; set; }
+        public IEnumerable<string> PreferredItems { get; set; } = Enumerable.Empty<string>();
+    }
+
+    /// <summary>
+    /// TotalCost is nullable so an absent total stays distinct from zero.
+    /// </summary>
+    public class PrescriptionEstimateSummary
+    {
+        public decimal? TotalCost { get; set; }
+        public IEnumerable<Drug> Drugs { get; set; }
+    }
+}
