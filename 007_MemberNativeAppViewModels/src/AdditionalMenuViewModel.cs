@@ -4,7 +4,6 @@ namespace Member.NativeApp.ViewModels
 
     using Member.NativeApp.Content;
     using Member.NativeApp.Models.Enum;
-    using Member.NativeApp.Models.StaticModels;
 
     /// <summary>
     /// Additional Menu ViewModel

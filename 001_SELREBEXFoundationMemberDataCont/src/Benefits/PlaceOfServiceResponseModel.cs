@@ -1,4 +1,3 @@
-using SELREBEX.Foundation.Member.DataContracts.Benefits.Extensions;
 using System.Collections.Generic;
 using System.Linq;
 

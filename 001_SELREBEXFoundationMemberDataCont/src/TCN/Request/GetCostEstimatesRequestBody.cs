@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Address = SELREBEX.Foundation.Member.DataContracts.UserModels.Address;
 
 namespace SELREBEX.Foundation.Member.DataContracts.TCN.Request
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using SELREBEX.Foundation.Member.DataContracts.MemberPortal;
 
 namespace SELREBEX.Foundation.Member.DataContracts.TCN.Request
 {

@@ -1,0 +1,6 @@
+namespace SELREBEX.Foundation.Member.DataContracts.HealthSparq
+{
+    public class AddressModel
+    {
+    }
+}

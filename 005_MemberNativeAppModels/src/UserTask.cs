@@ -1,0 +1,6 @@
+namespace Member.NativeApp.Models
+{
+    public class UserTask
+    {
+    }
+}
