@@ -9,6 +9,7 @@ namespace Member.NativeApp.RestClient
     public interface IRestClient
     {
         void AddHeader(string key, string value);
+        void RemoveHeader(string key);
         Task<HttpResponseMessage> GetAsync(string address);
         Task<T> GetAsync<T>(string address) where T : class;
         Task<HttpResponseMessage> PostAsync(string address, object dto);

@@ -44,6 +44,13 @@ namespace SELREBEX.Foundation.Member.DataContracts.Account
         MfaIsLocked,
         ServerError,
         IsHTAC,
-        FutureEligUserWithoutRegistration
+        FutureEligUserWithoutRegistration,
+        MaintenanceMode,
+        LoginRequiringQuestionsAnswer,
+        SuspendedUserPassword,
+        TemporaryPassword,
+        MFASuspendedResetPassword,
+        Failed_PasswordNeedsUpdate,
+        UnSuccessful
     }
 }

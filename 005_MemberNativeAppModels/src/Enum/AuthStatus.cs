@@ -15,6 +15,7 @@ namespace Member.NativeApp.Models.Enum
         ActivateionLinkIsExpired,
         UserInactive,
         UserLockout,
-        Exception
+        Exception,
+        InvalidPasswordAttempt
     }
 }
