@@ -103,5 +103,7 @@ namespace Member.NativeApp.ViewModels
         /// Gets the SubmitCommand.
         /// </summary>
         public ICommand SubmitCommand => this.submitCommand;
+
+        public static class FormStatus { public const int Hidden = 0, PasswordInHistory = 1, ServerError = 2, Exception = -1; }
     }
 }

@@ -47,6 +47,8 @@ namespace FormsTextPlatform
             Device.SetIdiom(TargetIdiom.Phone);
             DependencyService.Register<ISystemResourcesProvider, SystemResources>();
             DependencyService.Register<IDeserializer, PropertyStore>();
+            // Xamarin.Forms.Xaml registers the XAML resource loader that DependencyService finds by scanning the loaded assemblies.
+            Assembly.Load("Xamarin.Forms.Xaml");
             MessagingCenter.Subscribe<Page, AlertArguments>(subscriber, Page.AlertSignalName, (p, a) => { lock (dialogs) dialogs.Add(a); });
             MessagingCenter.Subscribe<Page, ActionSheetArguments>(subscriber, Page.ActionSheetSignalName, (p, a) => { lock (dialogs) dialogs.Add(a); });
         }

@@ -86,5 +86,15 @@ namespace PanCardView.Controls
 
 namespace PanCardView.Extensions
 {
-    static class Namespace { }
+    public static class CollectionExtensions
+    {
+        public static int Count(this System.Collections.IEnumerable items)
+        {
+            var count = 0;
+            if (items != null)
+                foreach (var item in items)
+                    count++;
+            return count;
+        }
+    }
 }

@@ -21,5 +21,6 @@ namespace Plugin.Permissions
         public Task<PermissionStatus> CheckPermissionStatusAsync(Permission permission) => Task.FromResult(PermissionStatus.Granted);
 
         public Task<bool> ShouldShowRequestPermissionRationaleAsync(Permission permission) => Task.FromResult(false);
+        public Task<System.Collections.Generic.Dictionary<Permission, PermissionStatus>> RequestPermissionsAsync(params Permission[] permissions) => Task.FromResult(System.Linq.Enumerable.ToDictionary(permissions, p => p, p => PermissionStatus.Granted));
     }
 }

@@ -56,6 +56,7 @@ namespace SegmentedControl.FormsPlugin.Abstractions
 
         void Build()
         {
+            if (children == null) return;
             var row = new StackLayout { Orientation = StackOrientation.Horizontal, Spacing = 0 };
             for (var i = 0; i < children.Count; i++)
             {

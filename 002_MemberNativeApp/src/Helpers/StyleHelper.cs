@@ -8,7 +8,7 @@ namespace Member.NativeApp.Helpers
         /// Measures the view with the parent's current size as its limits, so the parent must be
         /// laid out first.
         /// </summary>
-        public static double GetActualRelativeWidth( RelativeLayout parent, View view )
+        public static double GetActualRelativeWidth( this RelativeLayout parent, View view )
         {
             return view.Measure( parent.Width, parent.Height ).Request.Width;
         }

@@ -1,6 +1,4 @@
-using SELREBEX.Foundation.Member.DataContracts.Cards;
 using Member.NativeApp.ViewModels;
-using Member.NativeApp.Views.Utilities;
 using Xamarin.Forms;
 
 namespace Member.NativeApp.Models

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using SELREBEX.Foundation.Member.DataContracts.Cards;
 using Member.NativeApp.ViewModels;
-using Member.NativeApp.Views.Utilities;
 using Xamarin.Forms;
 
 namespace Member.NativeApp.Models

@@ -378,5 +378,23 @@ namespace Member.NativeApp.Services
             // happens.
             this.PropertyChanged?.Invoke(this, eventArgs);
         }
+
+        /// <summary>
+        /// Cached event arguments, one per notifying property.
+        /// </summary>
+        private static class RetrieveProperty
+        {
+            public static readonly PropertyChangedEventArgs BasicProfile = new PropertyChangedEventArgs(nameof(UserProvider.BasicProfile));
+            public static readonly PropertyChangedEventArgs ExtendedProfile = new PropertyChangedEventArgs(nameof(UserProvider.ExtendedProfile));
+            public static readonly PropertyChangedEventArgs AdditionalProfile = new PropertyChangedEventArgs(nameof(UserProvider.AdditionalProfile));
+            public static readonly PropertyChangedEventArgs SSOLinks = new PropertyChangedEventArgs(nameof(UserProvider.SSOLinks));
+            public static readonly PropertyChangedEventArgs IsFirstCopayPlanType = new PropertyChangedEventArgs(nameof(UserProvider.IsFirstCopayPlanType));
+            public static readonly PropertyChangedEventArgs IsIndividualPlan = new PropertyChangedEventArgs(nameof(UserProvider.IsIndividualPlan));
+            public static readonly PropertyChangedEventArgs IsHraAvailable = new PropertyChangedEventArgs(nameof(UserProvider.IsHraAvailable));
+            public static readonly PropertyChangedEventArgs IsPriorEligibility = new PropertyChangedEventArgs(nameof(UserProvider.IsPriorEligibility));
+            public static readonly PropertyChangedEventArgs IsMedicalProductAvailable = new PropertyChangedEventArgs(nameof(UserProvider.IsMedicalProductAvailable));
+            public static readonly PropertyChangedEventArgs EligibilityStartDate = new PropertyChangedEventArgs(nameof(UserProvider.EligibilityStartDate));
+            public static readonly PropertyChangedEventArgs ProgramType = new PropertyChangedEventArgs(nameof(UserProvider.ProgramType));
+        }
     }
 }

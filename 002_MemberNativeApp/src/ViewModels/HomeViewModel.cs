@@ -4,7 +4,6 @@ using Xamarin.Forms;
 using System;
 using Member.NativeApp.Views;
 using System.Threading.Tasks;
-using Member.NativeApp.Views.Common;
 using Element = Xamarin.Forms.Element;
 using Member.NativeApp.Helpers;
 

@@ -1,7 +1,6 @@
 using SELREBEX.Foundation.Member.DataContracts.UserModels;
 using Member.NativeApp.Services;
 using Member.NativeApp.Validation;
-using Member.NativeApp.ViewModels.Modals;
 using System;
 using System.Linq;
 using System.Runtime.CompilerServices;

@@ -1,6 +1,5 @@
 using System;
 using SELREBEX.Foundation.Member.DataContracts;
-using Member.NativeApp.Resources.Language;
 using Member.NativeApp.Services;
 using Member.NativeApp.ViewModels.Billing;
 using Member.NativeApp.Views.Controls;

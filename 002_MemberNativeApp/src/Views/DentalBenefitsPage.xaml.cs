@@ -2,6 +2,7 @@ using Member.NativeApp.Helpers;
 using Member.NativeApp.Services;
 using System.Linq;
 using Xamarin.Forms;
+using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Xamarin.Forms.Xaml;
 

@@ -28,6 +28,7 @@ namespace Member.NativeApp.Views
         /// can run.
         /// </summary>
         private ForgotUserNameViewModel viewModel;
+        private static class ForgotUserNameStatus { public const int None = 0, NotMatchingId = 1, NotEligible = 2, Error = -1; }
         public ForgotUserNamePage()
         {
             InitializeComponent();

@@ -8,6 +8,7 @@ using Autofac;
 using SELREBEX.Foundation.Member.DataContracts.Account;
 using SELREBEX.Foundation.Member.DataContracts.Json;
 using Member.NativeApp.Constants;
+using Member.NativeApp.Content;
 using Member.NativeApp.Converters;
 using Member.NativeApp.RestClient;
 using Member.NativeApp.Services;
@@ -191,12 +192,12 @@ namespace Member.NativeApp.Views
                         viewModel.Status = 0;  
 
                     }
-                    else if (checkUsernameResponseModel.Status == LoginStatus.UsernameNotFound)
+                    else if (checkUsernameResponseModel.Status == LoginStatus.UserNotFound)
                     {
                         viewModel.Status = 1;
 
                     }
-                    else if (checkUsernameResponseModel.Status == LoginStatus.UsernameInactive)
+                    else if (checkUsernameResponseModel.Status == LoginStatus.UserIsInactive)
                     {
                         viewModel.Status = 2;
 

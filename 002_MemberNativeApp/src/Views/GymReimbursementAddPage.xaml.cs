@@ -1,7 +1,9 @@
 using Member.NativeApp.ViewModels;
 using Member.NativeApp.ViewModels.Fitness;
+using Member.NativeApp.Views.Componenets.Claims.MedicalClaims;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using Entry = Xamarin.Forms.Entry;
 
 namespace Member.NativeApp.Views
 {
@@ -20,15 +22,15 @@ namespace Member.NativeApp.Views
         }
 
         /// <summary>
-        /// The error alert is shown only while the upload view model's FileAdded is false; the
-        /// binding path is built from nameof so it follows renames.
+        /// The error alert is shown only while the upload view model's ShowNoFileException is true;
+        /// the binding path is built from nameof so it follows renames.
         /// </summary>
         void InitializeAlertTriggers()
             => GenericError.Triggers.Add(
                 new DataTrigger(typeof(Controls.AlertMessage))
                 {
-                    Binding = new Binding(nameof(viewModel.UploadViewModel) + "." + nameof(viewModel.UploadViewModel.FileAdded), BindingMode.Default, source: viewModel),
-                    Value = false,
+                    Binding = new Binding(nameof(viewModel.UploadViewModel) + "." + nameof(viewModel.UploadViewModel.ShowNoFileException), BindingMode.Default, source: viewModel),
+                    Value = true,
                     Setters = { new Setter { Property = IsVisibleProperty, Value = true } }
                 });
 
@@ -54,6 +56,16 @@ namespace Member.NativeApp.Views
 
                 ((Entry)sender).Text = e.OldTextValue;
             }
+        }
+
+        /// <summary>
+        /// Exposed as a template rather than a view so each uploaded image gets its own item view.
+        /// </summary>
+        public DataTemplate UploadImageItemTemplate
+        {
+            // Each read builds a new DataTemplate, and its factory creates a fresh
+            // UploadImageItemView for every receipt image item the list renders.
+            get { return new DataTemplate(() => new UploadImageItemView()); }
         }
     }
 }

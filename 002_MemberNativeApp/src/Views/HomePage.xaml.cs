@@ -10,7 +10,6 @@ using Member.NativeApp.Views.Componenets.Billing;
 using System.Reactive.Linq;
 using Member.NativeApp.Views.Componenets.Benefits;
 using Rg.Plugins.Popup.Services;
-using Member.NativeApp.Models.Common;
 using Member.NativeApp.Views.Controls;
 
 namespace Member.NativeApp.Views

@@ -2,16 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Autofac;
 using SELREBEX.Foundation.Member.DataContracts.Account;
 using Member.NativeApp.Constants;
+using Member.NativeApp.Content;
 using Member.NativeApp.Exceptions;
 using Member.NativeApp.Helpers;
 using Member.NativeApp.Models.Enum;
 using Member.NativeApp.RestClient;
 using Member.NativeApp.Services;
-using Member.NativeApp.Services.Account;
-using Member.NativeApp.Services.Interfaces;
-using Member.NativeApp.Services.Navigation;
 using Member.NativeApp.ViewModels;
 using Member.NativeApp.Views.Controls;
 using Member.NativeApp.Views.Popups;
@@ -19,6 +18,7 @@ using Plugin.Fingerprint;
 using Plugin.Fingerprint.Abstractions;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
+using Newtonsoft.Json;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -144,7 +144,7 @@ namespace Member.NativeApp.Views
 
             // Without dictionary data, every localized lookup on this page falls back to its
             // hard-coded English text.
-            if (Content.ContentProvider.Current.NoDictionariesData)
+            if (ContentProvider.Current.NoDictionariesData)
                 App.RefreshContent();
 
             // Arguments, in order: the submit action, an error callback that only clears the busy
@@ -173,7 +173,7 @@ namespace Member.NativeApp.Views
 
                     // Resets the status so the alert triggers bound to AuthenticationStatus hide
                     // the result of the previous attempt.
-                    viewModel.AuthenticationStatus = AuthStatus.Idle;
+                    viewModel.AuthenticationStatus = AuthStatus.None;
 
                     if (!FormIsValid())
                         return;
@@ -221,9 +221,9 @@ namespace Member.NativeApp.Views
                 catch (Exception exception)
                 {
                     // Every failure on this path, connectivity-independent, ends in the
-                    // ExceptionServerError alert. The finally block always clears IsBusy,
+                    // Exception alert. The finally block always clears IsBusy,
                     // including after the early returns above.
-                    viewModel.AuthenticationStatus = AuthStatus.ExceptionServerError;
+                    viewModel.AuthenticationStatus = AuthStatus.Exception;
                     ErrorHandlerService.ShowExceptionStackTrace(exception, null);
                 }
                 finally
@@ -244,7 +244,7 @@ namespace Member.NativeApp.Views
                     {
                         new Validation.Rules.IsRequired<string>
                         {
-                            ValidationMessage = Content.ContentProvider.Current.Dictionaries?["loginPage.validationErrors.usernameIsRequiredErrorMessage"] ??  "Required"
+                            ValidationMessage = ContentProvider.Current.Dictionaries?["loginPage.validationErrors.usernameIsRequiredErrorMessage"] ??  "Required"
                         }
                     },
                     FocusOut = Helpers.FormsValidationHelper.DefaultEntryFocusOut
@@ -255,7 +255,7 @@ namespace Member.NativeApp.Views
                     {
                         new Validation.Rules.IsRequired<string>
                         {
-                            ValidationMessage = Content.ContentProvider.Current.Dictionaries?["loginPage.validationErrors.passwordIsRequiredErrorMessage"] ?? "Required"
+                            ValidationMessage = ContentProvider.Current.Dictionaries?["loginPage.validationErrors.passwordIsRequiredErrorMessage"] ?? "Required"
                         }
                     },
                     FocusOut = Helpers.FormsValidationHelper.DefaultEntryFocusOut
@@ -364,7 +364,7 @@ namespace Member.NativeApp.Views
             {
                 // Masks everything after the third character. For example, "jsmith" is shown as
                 // "jsm******". This relies on the saved username having at least 3 characters.
-                var message = (Content.ContentProvider.Current.Dictionaries?["loginPage.touchIDSignInMessage"] ?? "Sign in as [username]")
+                var message = (ContentProvider.Current.Dictionaries?["loginPage.touchIDSignInMessage"] ?? "Sign in as [username]")
                     .Replace("[username]", username.Replace(username.Substring(3), "******"));
 
                 var authenticate = await CrossFingerprint.Current.AuthenticateAsync(message);
@@ -400,18 +400,18 @@ namespace Member.NativeApp.Views
                         // are worded by platform, and unknown platforms show nothing.
                         if (biometricType == AuthenticationType.Face)
                         {
-                            await DisplayAlert("Authentication error", Content.ContentProvider.Current.Dictionaries?["loginPage.faceIDSignInErrorMessage"] ?? "Face ID authentication failed. Please login with your username and password.", "OK");
+                            await DisplayAlert("Authentication error", ContentProvider.Current.Dictionaries?["loginPage.faceIDSignInErrorMessage"] ?? "Face ID authentication failed. Please login with your username and password.", "OK");
                             return;
                         }
 
                         switch (Xamarin.Forms.Device.RuntimePlatform)
                         {
                             case Xamarin.Forms.Device.iOS:
-                                await DisplayAlert("Authentication error", Content.ContentProvider.Current.Dictionaries?["loginPage.touchIDSignInErrorMessage"] ?? "Touch ID authentication failed. Please login with your username and password.", "OK");
+                                await DisplayAlert("Authentication error", ContentProvider.Current.Dictionaries?["loginPage.touchIDSignInErrorMessage"] ?? "Touch ID authentication failed. Please login with your username and password.", "OK");
                                 return;
 
                             case Xamarin.Forms.Device.Android:
-                                await DisplayAlert("Authentication error", Content.ContentProvider.Current.Dictionaries?["loginPage.fingerprintSignInErrorMessage"] ?? "Fingerprint authentication failed. Please login with your username and password.", "OK");
+                                await DisplayAlert("Authentication error", ContentProvider.Current.Dictionaries?["loginPage.fingerprintSignInErrorMessage"] ?? "Fingerprint authentication failed. Please login with your username and password.", "OK");
                                 return;
 
                             default:
@@ -421,7 +421,7 @@ namespace Member.NativeApp.Views
                     catch (Exception exception)
                     {
                         ErrorHandlerService.ShowExceptionStackTrace(exception, null);
-                        viewModel.AuthenticationStatus = AuthStatus.ExceptionServerError;
+                        viewModel.AuthenticationStatus = AuthStatus.Exception;
                     }
                     finally
                     {
@@ -471,17 +471,17 @@ namespace Member.NativeApp.Views
                     switch (biometricType)
                     {
                         case AuthenticationType.Face:
-                            message = Content.ContentProvider.Current.Dictionaries?["loginPage.facialRecognitionValidationMessage"] ?? message;
+                            message = ContentProvider.Current.Dictionaries?["loginPage.facialRecognitionValidationMessage"] ?? message;
                             break;
 
                         case AuthenticationType.Fingerprint:
-                            message = isTouchID ? Content.ContentProvider.Current.Dictionaries?["loginPage.touchIDValidationMessage"] ?? message : Content.ContentProvider.Current.Dictionaries?["loginPage.fingerprintValidationMessage"] ?? message;
+                            message = isTouchID ? ContentProvider.Current.Dictionaries?["loginPage.touchIDValidationMessage"] ?? message : ContentProvider.Current.Dictionaries?["loginPage.fingerprintValidationMessage"] ?? message;
                             break;
                     }
 
                     // DisplayAlert returns true only for the accept button, which is the "Sign in"
                     // text here. "Not now" returns false.
-                    var answer = await DisplayAlert(Content.ContentProvider.Current.Dictionaries?["loginPage.biometricAuthenticationValidationTitle"] ?? "Sign in", message, Content.ContentProvider.Current.Dictionaries?["loginPage.biometricAuthenticationValidationCancelText"] ?? "Not now", Content.ContentProvider.Current.Dictionaries?["loginPage.biometricAuthenticationValidationConfirmText"] ?? "Sign in");
+                    var answer = await DisplayAlert(ContentProvider.Current.Dictionaries?["loginPage.biometricAuthenticationValidationTitle"] ?? "Sign in", message, ContentProvider.Current.Dictionaries?["loginPage.biometricAuthenticationValidationCancelText"] ?? "Not now", ContentProvider.Current.Dictionaries?["loginPage.biometricAuthenticationValidationConfirmText"] ?? "Sign in");
                     if (!answer)
                         return false;
                 }
@@ -541,11 +541,11 @@ namespace Member.NativeApp.Views
         {
             switch (responseResult.Status)
             {
-                case LoginStatus.LoginRequiringPasswordChange:
+                case LoginStatus.UserForcePasswordChange:
                     await Navigation.PushAsync(new UpdateCredentialsPage());
                     break;
 
-                case LoginStatus.ExpiredPassword:
+                case LoginStatus.UserPasswordExpired:
                     // Later password-reset screens read the username from the application
                     // properties.
                     Application.Current.Properties[UserSettingsConstants.UsernameForPasswordReset] = viewModel.UserName.Value;
@@ -556,20 +556,20 @@ namespace Member.NativeApp.Views
                     viewModel.AuthenticationStatus = AuthStatus.InvalidPasswordAttempt;
                     break;
 
-                case LoginStatus.SuspendedUserAccount:
-                    viewModel.AuthenticationStatus = AuthStatus.UserAccountSuspended;
+                case LoginStatus.UserIsLocked:
+                    viewModel.AuthenticationStatus = AuthStatus.UserLockout;
                     break;
                 case LoginStatus.SuspendedUserPassword:
-                    viewModel.AuthenticationStatus = AuthStatus.PasswordSuspended;
+                    viewModel.AuthenticationStatus = AuthStatus.PasswordLockout;
                     break;
 
-                case LoginStatus.MemberNotActive:
-                    viewModel.AuthenticationStatus = AuthStatus.AccountNotActive;
+                case LoginStatus.UserIsInactive:
+                    viewModel.AuthenticationStatus = AuthStatus.UserInactive;
                     // An inactive member is sent out to the host site in the browser, in addition
                     // to the alert.
                     await Launcher.OpenAsync(new Uri(UrlConstants.Host));
                     break;
-                case LoginStatus.Success:
+                case LoginStatus.Ok:
                     UserProvider.Current.UpdateUserProfile(responseResult.UserProfile);
                     AnalyticProvider.Current.TrackUserInfo(responseResult.UserProfile);
 
@@ -579,8 +579,8 @@ namespace Member.NativeApp.Views
                     // it.
                     viewModel.UserName.Value = string.Empty;
                     break;
-                case LoginStatus.InvalidCredentials:
-                case LoginStatus.UsernameNotFound:
+                case LoginStatus.InvalidPassword:
+                case LoginStatus.UserNotFound:
                     // A fresh input object clears the password text while keeping its rules and
                     // focus handler. Assigning a new object also refreshes the binding.
                     viewModel.Password = new Validation.ValidatedInput<string>
@@ -590,14 +590,14 @@ namespace Member.NativeApp.Views
                     };
 
                     Alert_InvalidCredentials.Message = BiometricAuth
-                        ? Content.ContentProvider.Current.Dictionaries?["loginPage.validationErrors.biometricAuthInvalidCredentialsErrorMessage"]
-                        : Content.ContentProvider.Current.Dictionaries?["loginPage.validationErrors.invalidCredentialsErrorMessage"];
+                        ? ContentProvider.Current.Dictionaries?["loginPage.validationErrors.biometricAuthInvalidCredentialsErrorMessage"]
+                        : ContentProvider.Current.Dictionaries?["loginPage.validationErrors.invalidCredentialsErrorMessage"];
 
-                    // Both credential failures share the InvalidTouchIDCredentials status, because
+                    // Both credential failures share the InvalidCredentials status, because
                     // that status is what the invalid-credentials alert trigger listens for.
-                    viewModel.AuthenticationStatus = AuthStatus.InvalidTouchIDCredentials;
+                    viewModel.AuthenticationStatus = AuthStatus.InvalidCredentials;
                     break;
-                case LoginStatus.MultiFactorAuthenticationLocked:
+                case LoginStatus.UserHasMfa:
                     if (!string.IsNullOrEmpty(responseResult.MFASessionId))
                     {
                         // The MFA session id is stored only when the server sent one. Otherwise
@@ -627,7 +627,7 @@ namespace Member.NativeApp.Views
             Alert_InvalidCredentials.Triggers.Add(new DataTrigger(typeof(AlertMessage))
             {
                 Binding = new Binding("AuthenticationStatus", source: viewModel),
-                Value = AuthStatus.InvalidTouchIDCredentials,
+                Value = AuthStatus.InvalidCredentials,
                 Setters = {
                     new Setter
                     {
@@ -643,7 +643,7 @@ namespace Member.NativeApp.Views
             Alert_NotActive.Triggers.Add(new DataTrigger(typeof(AlertMessage))
             {
                 Binding = new Binding("AuthenticationStatus", source: viewModel),
-                Value = AuthStatus.PasswordSuspended,
+                Value = AuthStatus.PasswordLockout,
                 Setters = {
                     new Setter {
                         Property = IsVisibleProperty,
@@ -655,7 +655,7 @@ namespace Member.NativeApp.Views
             Alert_UserLockout.Triggers.Add(new DataTrigger(typeof(AlertMessage))
             {
                 Binding = new Binding("AuthenticationStatus", source: viewModel),
-                Value = AuthStatus.UserAccountSuspended,
+                Value = AuthStatus.UserLockout,
                 Setters = {
                     new Setter {
                         Property = IsVisibleProperty,
@@ -680,7 +680,7 @@ namespace Member.NativeApp.Views
             Alert_Exception.Triggers.Add(new DataTrigger(typeof(AlertMessage))
             {
                 Binding = new Binding("AuthenticationStatus", source: viewModel),
-                Value = AuthStatus.ExceptionServerError,
+                Value = AuthStatus.Exception,
                 Setters = {
                     new Setter
                     {
@@ -759,7 +759,101 @@ namespace Member.NativeApp.Views
                     break;
             }
 
-            await DisplayAlert(Content.ContentProvider.Current.Dictionaries?["loginPage.biometricAuthenticationLockedTitle"] ?? "Sign in", Content.ContentProvider.Current.Dictionaries?["loginPage.biometricAuthenticationLockedMessage"] ?? alertMessage, Content.ContentProvider.Current.Dictionaries?["loginPage.biometricAuthenticationLockedConfirmationText"] ?? "Ok");
+            await DisplayAlert(ContentProvider.Current.Dictionaries?["loginPage.biometricAuthenticationLockedTitle"] ?? "Sign in", ContentProvider.Current.Dictionaries?["loginPage.biometricAuthenticationLockedMessage"] ?? alertMessage, ContentProvider.Current.Dictionaries?["loginPage.biometricAuthenticationLockedConfirmationText"] ?? "Ok");
+        }
+
+        private async void OnResendEmailButtonClick(object sender, EventArgs e)
+        {
+            AnalyticProvider.Current.LogEvent("resend_email");
+
+            // The username stored under this key is read back here. If the key is missing, the
+            // Properties indexer throws a KeyNotFoundException.
+            string username = Application.Current.Properties[UserSettingsConstants.UsernameForPasswordReset] as string;
+
+            // The password input is replaced with a new empty one, keeping the same validation
+            // rules and focus-out handler, so any typed password is cleared even when no username
+            // is stored.
+            viewModel.Password = new Validation.ValidatedInput<string>
+            {
+                ValidationRules = viewModel.Password.ValidationRules,
+                FocusOut = viewModel.Password.FocusOut,
+            };
+
+            if (!string.IsNullOrEmpty(username))
+            {
+                IsBusy = true;
+                try
+                {
+                    var restClient = App.Container.Resolve<IRestClient>();
+                    var response = await restClient.PostAsync(UrlConstants.Account.ResetPassword, new
+                    {
+                        UserName = username,
+                    });
+
+                    if (response.IsSuccessStatusCode)
+                    {
+                        // Busy is cleared before the response is read, so the spinner is gone when
+                        // the popup shows; the finally block clears it again on every other path.
+                        IsBusy = false;
+
+                        var model = JsonConvert.DeserializeObject<ResetPasswordResponseModel>(await response.Content.ReadAsStringAsync());
+                        // The confirmation popup shows only when the server reports the password
+                        // was actually reset. A failed status or a false flag fails silently.
+                        if (model.IsPasswordReset)
+                        {
+                            await PopupNavigation.Instance.PushAsync(new TemporaryPasswordSuccesfullyResentPopup(), true);
+                        }
+                    }
+                }
+                finally
+                {
+                    IsBusy = false;
+                }
+            }
+        }
+
+        private async void ForgotUserNameButton_Clicked(object sender, EventArgs e)
+        {
+            // Both the view model's busy flag and the button's enabled state are checked, so a tap
+            // during a request does not push a second page.
+            if (!viewModel.IsBusy && ForgotUserNameButton.IsEnabled)
+            {
+                await Navigation.PushAsync(new ForgotUserNamePage());
+            }
+        }
+
+        private async void ForgotPasswordButton_Clicked(object sender, EventArgs e)
+        {
+            if (!viewModel.IsBusy && ForgotPasswordButton.IsEnabled)
+            {
+                await Navigation.PushAsync(new ForgotYourPaswordPage());
+            }
+        }
+
+        /// <summary>
+        /// This returns true when it has navigated to the maintenance screen, so callers can stop
+        /// sign-in.
+        /// </summary>
+        private async Task<bool> CheckMaintenanceMode()
+        {
+            viewModel.IsBusy = true;
+            try
+            {
+                await App.RefreshContent();
+                // Maintenance is assumed when content failed to load or no datasources came back,
+                // and also when the service explicitly reports maintenance.
+                if (ContentProvider.Current.NoDictionariesData || ContentProvider.Current.Datasources == null || ContentProvider.Current.Datasources.IsMaintenanceMode)
+                {
+                    viewModel.UserName.Value = string.Empty;
+                    await Navigation.PushAsync(new MaintenanceAppStartPage());
+                    return true;
+                }
+                return false;
+            }
+            finally
+            {
+                viewModel.IsBusy = false;
+            }
         }
     }
 }

@@ -15,6 +15,8 @@ using Member.NativeApp.ViewModels;
 using Member.NativeApp.Views.Popups;
 using Newtonsoft.Json;
 using Xamarin.Forms;
+using VisualElement = Xamarin.Forms.VisualElement;
+using Application = Xamarin.Forms.Application;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Xamarin.Forms.Xaml;
@@ -82,10 +84,10 @@ namespace Member.NativeApp.Views
 
                             switch (loginResponse.Status)
                             {
-                                case LoginStatus.AccountDisabled:
+                                case LoginStatus.MfaIsLocked:
                                     await Navigation.PushAsync(new LoginPage(false));
                                     break;
-                                case LoginStatus.MFAFailed:
+                                case LoginStatus.MfaNotMatch:
                                     // The count lives in app properties rather than on this page,
                                     // so it carries over when a new instance of this page is
                                     // created for the same session.

@@ -1,8 +1,5 @@
 using Member.NativeApp.Content;
 using Member.NativeApp.Models;
-using Member.NativeApp.Generic;
-using Member.NativeApp.Serializer;
-using Member.NativeApp.Utils;
 using Member.NativeApp.Validation;
 using Member.NativeApp.ViewModels;
 using FreshEssentials;

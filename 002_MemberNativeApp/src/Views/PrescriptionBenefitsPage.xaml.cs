@@ -3,7 +3,6 @@ using SELREBEX.Foundation.Member.DataContracts.UserModels;
 using Member.NativeApp.Helpers;
 using Member.NativeApp.Services;
 using Member.NativeApp.ViewModels.Benefits;
-using Member.NativeApp.ViewModels.Common;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;

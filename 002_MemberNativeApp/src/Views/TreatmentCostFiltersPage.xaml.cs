@@ -4,8 +4,7 @@ using System.ComponentModel;
 using System.Linq;
 using Autofac;
 using SELREBEX.Foundation.Member.DataContracts.Account;
-using SELREBEX.Foundation.Member.DataContracts.MedicalCost;
-using Member.NativeApp.ContentViews.TreatmentCost;
+using Member.NativeApp.Content;
 using Member.NativeApp.Helpers;
 using Member.NativeApp.Models;
 using Member.NativeApp.ViewModels;
@@ -14,7 +13,10 @@ using PanCardView.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using VisualElement = Xamarin.Forms.VisualElement;
+using Application = Xamarin.Forms.Application;
 using XPage = Xamarin.Forms.Page;
+using ListView = Xamarin.Forms.ListView;
 using Member.NativeApp.Services;
 using Xamarin.Essentials;
 using Member.NativeApp.Views.Controls;
@@ -201,5 +203,68 @@ namespace Member.NativeApp.Views
 
         #endregion
 
+        DataTemplate CreateSelectableNameTemplate ()
+        {
+            return new DataTemplate (() => {
+                var label = new Label {
+                    Padding = new Thickness (8),
+                    BackgroundColor = Color.Transparent,
+                    TextColor = (Color)LookupResource ("DefaultTextColor")
+                };
+                label.SetBinding (Label.TextProperty, "GetFName");
+
+                // The trigger Value is the string "True"; Xamarin.Forms converts it to the bound
+                // property's type before comparing, so a bool IsSelected matches.
+                var selectedTrigger = new DataTrigger (typeof (Label)) {
+                    Binding = new Binding ("IsSelected"),
+                    Value = "True"
+                };
+                selectedTrigger.Setters.Add (new Setter { Property = VisualElement.BackgroundColorProperty, Value = LookupResource ("VioletLabelColor") });
+                selectedTrigger.Setters.Add (new Setter { Property = Label.TextColorProperty, Value = Color.White });
+                label.Triggers.Add (selectedTrigger);
+
+                // The unselected trigger sets colors explicitly so a recycled cell loses the
+                // highlight when IsSelected turns false.
+                var unselectedTrigger = new DataTrigger (typeof (Label)) {
+                    Binding = new Binding ("IsSelected"),
+                    Value = "False"
+                };
+                unselectedTrigger.Setters.Add (new Setter { Property = VisualElement.BackgroundColorProperty, Value = Color.White });
+                unselectedTrigger.Setters.Add (new Setter { Property = Label.TextColorProperty, Value = LookupResource ("DefaultTextColor") });
+                label.Triggers.Add (unselectedTrigger);
+
+                // Padding of 1 on a transparent frame leaves a one-unit border around the label
+                // that keeps showing when the label is highlighted.
+                var frame = new Frame {
+                    Margin = new Thickness (0, 0, 0, 8),
+                    Padding = new Thickness (1),
+                    BackgroundColor = Color.Transparent,
+                    BorderColor = (Color)LookupResource ("ProgressBarBackgroundColor"),
+                    Content = label
+                };
+
+                // ContentView wraps the frame so the frame's bottom margin applies inside the
+                // cell.
+                return new ViewCell {
+                    View = new ContentView { Content = frame }
+                };
+            });
+        }
+
+        DataTemplate CreateCheckBoxLabelItemTemplate ()
+        {
+            return new DataTemplate (() => new CheckBoxLabelItemView ());
+        }
+
+        /// <summary>
+        /// Page resources take precedence over application resources. A key found in neither makes
+        /// the application dictionary's indexer throw.
+        /// </summary>
+        object LookupResource (string key)
+        {
+            if (Resources != null && Resources.TryGetValue (key, out var value))
+                return value;
+            return Application.Current.Resources[key];
+        }
     }
 }

@@ -9,6 +9,7 @@ using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using iOS = Xamarin.Forms.PlatformConfiguration.iOS;
 using System.Threading.Tasks;
 using Member.NativeApp.Views.Controls;
 using Member.NativeApp.Views.Componenets.TreatmentCost;

@@ -7,6 +7,7 @@ using Member.NativeApp.Views.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using iOS = Xamarin.Forms.PlatformConfiguration.iOS;
 using Xamarin.Forms.Xaml;
 
 namespace Member.NativeApp.Views

@@ -7,6 +7,9 @@ using Member.NativeApp.ViewModels.TreatmentCost;
 using Member.NativeApp.Views.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using iOS = Xamarin.Forms.PlatformConfiguration.iOS;
+using ListView = Xamarin.Forms.ListView;
+using Application = Xamarin.Forms.Application;
 using Xamarin.Forms.Xaml;
 namespace Member.NativeApp.Views
 {

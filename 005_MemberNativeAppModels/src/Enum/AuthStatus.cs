@@ -16,6 +16,7 @@ namespace Member.NativeApp.Models.Enum
         UserInactive,
         UserLockout,
         Exception,
-        InvalidPasswordAttempt
+        InvalidPasswordAttempt,
+        PasswordChangeBecomeAdministrator
     }
 }

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 
 using Member.NativeApp.Content;
-using Member.NativeApp.Models.Fitness;
 using Member.NativeApp.Services;
 using Member.NativeApp.Helpers;
 using Member.NativeApp.Views;

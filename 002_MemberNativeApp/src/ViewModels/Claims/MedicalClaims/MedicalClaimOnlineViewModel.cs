@@ -1,5 +1,4 @@
 using Autofac;
-using Member.NativeApp.Config;
 using Member.NativeApp.Services;
 using Member.NativeApp.Services.Claims;
 using Member.NativeApp.ViewModels.General;
@@ -550,7 +549,7 @@ namespace Member.NativeApp.ViewModels.Claims.MedicalClaims
 
                 Device.BeginInvokeOnMainThread(async () =>
                 {
-                    await Helpers.NavigationHelper.OpenModal(new SubmissionResult(new SubmissionResultViewModel()
+                    await Member.NativeApp.Helpers.NavigationHelper.OpenModal(new SubmissionResult(new SubmissionResultViewModel()
                     {
                         IsSubmitted = isSubmitted,
                         SelectedMember = PatientPage.SelectedMember.GetFName + ". "

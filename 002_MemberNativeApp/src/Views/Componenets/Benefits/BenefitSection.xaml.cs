@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Member.NativeApp.Enums;
 using Member.NativeApp.Services;
 using Member.NativeApp.ViewModels;
 using Member.NativeApp.Views.Controls;
 using Xamarin.Forms;
+using Application = Xamarin.Forms.Application;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 using Xamarin.Forms.Xaml;

@@ -12,6 +12,7 @@ using Xamarin.Forms.Xaml;
 using Member.NativeApp.ViewModels.Helpers;
 using Member.NativeApp.Content;
 using Member.NativeApp.Constants;
+using TemplatedView = SELREBEX.Foundation.Member.DataContracts.Content.TemplatedView;
 
 namespace Member.NativeApp.Views.Componenets.Benefits
 {

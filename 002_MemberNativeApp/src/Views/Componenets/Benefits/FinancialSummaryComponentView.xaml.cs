@@ -43,7 +43,7 @@ namespace Member.NativeApp.Views.Componenets.Benefits
 
                 var restClient = App.Container.Resolve<IRestClient>();
 
-                var result = await restClient.PostAsync(UrlConstants.Benefits.GetFinancialSummary);
+                var result = await restClient.PostAsync(UrlConstants.Benefits.GetFinancialSummary, null);
 
                 if (result.IsSuccessStatusCode)
                 {

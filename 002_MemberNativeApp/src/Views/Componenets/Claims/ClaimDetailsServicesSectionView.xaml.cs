@@ -9,6 +9,18 @@ namespace Member.NativeApp.Views.Componenets.Claims
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ClaimDetailsServicesSectionView : ContentView
     {
+        ClaimDetailsServicesSectionView View;
+
+        public ClaimDetailsServicesSectionView()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// Status of the claim, shown for a service that has no status of its own.
+        /// </summary>
+        public string Status { set; get; }
+
         /// <summary>
         /// Public flag that this class only declares and never reads or sets itself.
         /// </summary>
@@ -105,6 +117,36 @@ namespace Member.NativeApp.Views.Componenets.Claims
             sectionTemplate.Children.Add(stack);
             frame.SetValue(ContentProperty, sectionTemplate);
             SetValue(ContentProperty, frame);
+        }
+
+        /// <summary>
+        /// Builds one cell per service line: name, date, status and amounts, with a separator
+        /// after each row but the last.
+        /// </summary>
+        internal ViewCell CreateLineItemCell()
+        {
+            var stack = new StackLayout { Padding = new Thickness(0, 10, 0, 10) };
+            var rows = new (string Label, BindingBase Value)[]
+            {
+                ("Service", new Binding("Name") { TargetNullValue = "―", FallbackValue = "―" }),
+                ("Date of service", new Binding("DateOfService") { TargetNullValue = "―", FallbackValue = "―" }),
+                ("Status", new Binding("Status") { TargetNullValue = Status ?? "―", FallbackValue = "―" }),
+                ("Amount billed", new Binding("AmountBilled", stringFormat: "{0:C}") { TargetNullValue = "―", FallbackValue = "―" }),
+                ("Allowed amount", new Binding("AllowedAmount", stringFormat: "{0:C}") { TargetNullValue = "―", FallbackValue = "―" }),
+                ("Plan paid", new Binding("PlanPaid", stringFormat: "{0:C}") { TargetNullValue = "―", FallbackValue = "―" })
+            };
+            for (var i = 0; i < rows.Length; i++)
+            {
+                if (i > 0)
+                    stack.Children.Add(new Separator { Style = (Style)Resources["RowSeparartorStyle"] });
+                var row = new ClaimDetailsInfoRow { Style = (Style)Resources["RowClaimInfoStyle"] };
+                row.Children.Add(new Label { Text = rows[i].Label, Style = (Style)Resources["RowLabelStyle"] }, 0, 0);
+                var value = new Label { FontSize = 16, VerticalTextAlignment = TextAlignment.Center };
+                value.SetBinding(Label.TextProperty, rows[i].Value);
+                row.Children.Add(value, 1, 0);
+                stack.Children.Add(row);
+            }
+            return new ViewCell { View = stack };
         }
     }
 }

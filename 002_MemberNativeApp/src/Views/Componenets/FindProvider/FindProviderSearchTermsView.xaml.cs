@@ -32,7 +32,7 @@ namespace Member.NativeApp.Views.Componenets.FindProvider {
 
             // The view model becomes the binding context, so IsBusy, IsCollapsed, Location and
             // SubmitCommand in the XAML bind to it.
-            this.BindingContext = viewModel = new FindProviderSearchViewModel(actionPerformedFunction: () => { return; }) {
+            this.BindingContext = viewModel = new FindProviderSearchViewModel(submitCommand: () => { return; }) {
                 Terms = new ValidatedInput<string>() {
                     ValidationRules = new List<IValidationRule<string>>() {
                         new IsRequired<string>() {
@@ -72,7 +72,7 @@ namespace Member.NativeApp.Views.Componenets.FindProvider {
                     Location = location,
                     Radius = radius,
                     PlanId = UserProvider.Current.ExtendedProfile.CoreEligibility.Plan.IdPlanName,
-                    Sort = SortType.Alphabetical
+                    Sort = SortType.ALPHABETICAL
                 });
 
                 // A non-success status also leaves the dictionary empty and shows nothing.

@@ -8,6 +8,7 @@ using Member.NativeApp.ViewModels.TreatmentCost;
 using Member.NativeApp.Views.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using iOS = Xamarin.Forms.PlatformConfiguration.iOS;
 
 namespace Member.NativeApp.Views.Componenets.TreatmentCost
 {

@@ -33,6 +33,12 @@ namespace Member.NativeApp.Views.Componenets.Benefits.DeductiblesVariations
 		public FamilyWithEmbeddedDeductiblesView()
 		{
 			InitializeComponent();
+
+			// Runs after InitializeComponent, so this grey overrides any background set in XAML
+			// for the three sections.
+			this.OOPLayout.BackgroundColor = Color.FromHex("#E5E5E5");
+			this.InNetworkLayout.BackgroundColor = Color.FromHex("#E5E5E5");
+			this.OutOfNetworkLayout.BackgroundColor = Color.FromHex("#E5E5E5");
 			InitializeTooltips();
 			// The order of these labels fixes what index 0 and 1 mean; SelectedIndex 0 makes
 			// Deductible the default.

@@ -14,6 +14,16 @@ namespace Member.NativeApp.Views.Componenets.Benefits.DeductiblesVariations
     public partial class IndividualCopayFirstView : ContentView
     {
         private GenericViewModel<FinancialSummaryResponseModel> viewModel;
+
+        /// <summary>
+        /// Code-behind only; layout and bindings come from the compiled XAML.
+        /// </summary>
+        public IndividualCopayFirstView()
+        {
+            // Must run first so the XAML-declared elements exist before use.
+            InitializeComponent();
+        }
+
         public IndividualCopayFirstView(GenericViewModel<FinancialSummaryResponseModel> viewModel)
         {
             InitializeComponent();
@@ -30,6 +40,11 @@ namespace Member.NativeApp.Views.Componenets.Benefits.DeductiblesVariations
         /// This selects which second-phase wording and tooltip are used.
         /// </summary>
         public bool IsCopayNew => viewModel.Model.IsCopayNew;
+
+        /// <summary>
+        /// The member has nothing left to pay up to the in-network out-of-pocket maximum.
+        /// </summary>
+        public bool IsOOPMaximumMet => viewModel.Model.InNetworkDeductibles?.IndividualOutOfPocketMax?.Remaining <= 0;
 
         /// <summary>
         /// Builds the three phase descriptions as formatted text, with tappable link spans between
@@ -62,7 +77,7 @@ namespace Member.NativeApp.Views.Componenets.Benefits.DeductiblesVariations
                     {
                         await NavigationHelper.OpenModal(
                             new DescriptionTooltip(
-                            dictionaryProvider[dictionaryDefaultPath + "tooltips.firstPhaseCopaymentTooltipDescription"], closeActionText: "CLOSE")
+                            dictionaryProvider[dictionaryDefaultPath + "tooltips.firstPhaseCopaymentTooltipDescription"], closeButtonText: "CLOSE")
                         {
                             Title = dictionaryProvider[dictionaryDefaultPath + "tooltips.firstPhaseCopaymentTooltipTitle"]
                         });
@@ -107,7 +122,7 @@ namespace Member.NativeApp.Views.Componenets.Benefits.DeductiblesVariations
                         {
                             await NavigationHelper.OpenModal(
                                 new DescriptionTooltip(
-                                dictionaryProvider[dictionaryDefaultPath + "tooltips.deductiblePhaseCopaymentTooltipDescription"], closeActionText: "CLOSE")
+                                dictionaryProvider[dictionaryDefaultPath + "tooltips.deductiblePhaseCopaymentTooltipDescription"], closeButtonText: "CLOSE")
                             {
                                 Title = dictionaryProvider[dictionaryDefaultPath + "tooltips.deductiblePhaseCopaymentTooltipTitle"]
                             });
@@ -143,7 +158,7 @@ namespace Member.NativeApp.Views.Componenets.Benefits.DeductiblesVariations
                         {
                             await NavigationHelper.OpenModal(
                                 new DescriptionTooltip(
-                                dictionaryProvider[dictionaryDefaultPath + "tooltips.outOfPocketBeyond2020TooltipDescription"], closeActionText: "CLOSE")
+                                dictionaryProvider[dictionaryDefaultPath + "tooltips.outOfPocketBeyond2020TooltipDescription"], closeButtonText: "CLOSE")
                             {
                                 Title = dictionaryProvider[dictionaryDefaultPath + "tooltips.outOfPocketBeyond2020TooltipTitle"]
                             });
@@ -179,7 +194,7 @@ namespace Member.NativeApp.Views.Componenets.Benefits.DeductiblesVariations
                         {
                             await NavigationHelper.OpenModal(
                                 new DescriptionTooltip(
-                                dictionaryProvider[dictionaryDefaultPath + "tooltips.secondPhaseCopaymentTooltipDescription"], closeActionText: "CLOSE")
+                                dictionaryProvider[dictionaryDefaultPath + "tooltips.secondPhaseCopaymentTooltipDescription"], closeButtonText: "CLOSE")
                             { Title = dictionaryProvider[dictionaryDefaultPath + "tooltips.secondPhaseCopaymentTooltipTitle"] });
                         })
                 };
@@ -211,7 +226,7 @@ namespace Member.NativeApp.Views.Componenets.Benefits.DeductiblesVariations
                             {
                                 await NavigationHelper.OpenModal(
                                     new DescriptionTooltip(
-                                    dictionaryProvider[dictionaryDefaultPath + "tooltips.secondPhaseOutOfPocketTooltipDescription"], closeActionText: "CLOSE")
+                                    dictionaryProvider[dictionaryDefaultPath + "tooltips.secondPhaseOutOfPocketTooltipDescription"], closeButtonText: "CLOSE")
                                 { Title = dictionaryProvider[dictionaryDefaultPath + "tooltips.secondPhaseOutOfPocketTooltipTitle"] });
                             })
                     };

@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Member.NativeApp.Views.Componenets.Claims
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ClaimDetailsSectionView : ContentView
+    {
+        public ClaimDetailsSectionView()
+        {
+            InitializeComponent();
+        }
+    }
+}
