@@ -365,6 +365,22 @@ public static class MemberData
         });
     }
 
+    /// <summary>The most recently processed claim the member may see, for the home page.</summary>
+    public static IResult LatestClaim(Ctx c)
+    {
+        var x = VisibleClaims(c).Where(k => k.Processed != null).OrderByDescending(k => k.Processed).FirstOrDefault();
+        var member = x == null ? null : c.Sub.Members.First(m => m.MemeCk == x.MemeCk);
+        return Json.Ok(new LatestClaimResponseModel
+        {
+            StatusCode = HttpStatusCode.OK,
+            LatestClaim = x == null ? null : new LatestClaimEntryResponseModel
+            {
+                SbsbId = c.Sub.SbsbId, Suffix = member.Suffix, ClaimType = x.Type, ProcessedDate = x.Processed?.ToString("MM/dd/yyyy"), MemberName = member.FName,
+                ProviderName = x.ProviderName, ClaimNumber = x.ClaimId, ClaimStatus = x.Status, ResponsibilityAmount = (double)x.Lines.Sum(l => x.MemberShare(l) + l.NotCovered - l.HraPaid)
+            }
+        });
+    }
+
     public static IResult ClaimDetails(Ctx c)
     {
         var x = VisibleClaims(c).FirstOrDefault(k => k.ClaimId == c.S("ClaimId"));

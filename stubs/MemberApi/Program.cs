@@ -83,6 +83,7 @@ public static class MemberApiHost
         Map("POST", "/api/benefits/getroutinevision", MemberData.RoutineVision);
         Map("POST", "/api/benefits/gettierinformation", MemberData.TierInformation);
         Map("POST", "/api/claims/getclaimlist", MemberData.ClaimList);
+        Map("POST", "/api/claims/getlatestclaim", MemberData.LatestClaim);
         Map("POST", "/api/claims/getclaimdetails", MemberData.ClaimDetails);
         Map("POST", "/api/claims/getadjusteddetails", MemberData.AdjustedDetails);
         Map("POST", "/api/fundingaccount/submitmedicalclaimform", MemberData.SubmitMedicalClaim);

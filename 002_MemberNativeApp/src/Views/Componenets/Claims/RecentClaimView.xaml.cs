@@ -20,6 +20,7 @@ namespace Member.NativeApp.Views.Componenets.Claims
         public RecentClaimView()
         {
             InitializeComponent();
+            BindingContext = ViewModel;
             LoadLatestClaim();
         }
 
