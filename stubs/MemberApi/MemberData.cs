@@ -64,7 +64,7 @@ public static class MemberData
                     Members = sub.Members.Select(m => new UM.Member
                     {
                         RequestedMember = m == me, SbsbId = sub.SbsbId, SbsbCk = sub.SbsbCk, Suffix = m.Suffix, MemeCk = m.MemeCk, FName = m.FName, LName = m.LName,
-                        MidInitial = m.MidInitial, Gender = m.Gender, Dob = m.Dob, Rel = m.Rel, RelType = m.Rel == "subscriber" ? "Subscriber" : m.Rel == "spouse" ? "Spouse" : "Dependent",
+                        MidInitial = m.MidInitial ?? "", Gender = m.Gender, Dob = m.Dob, Rel = m.Rel, RelType = m.Rel == "subscriber" ? "Subscriber" : m.Rel == "spouse" ? "Spouse" : "Dependent",
                         Privacy = m == me || m.Privacy, PrivacyDesc = m == me || m.Privacy ? null : "This member has restricted access to their health information.",
                         PersonId = "PR" + m.MemeCk, Eligibility = Elig()
                     }).ToList(),
@@ -436,7 +436,7 @@ public static class MemberData
             if (!decimal.TryParse(V($"Charges{i}"), NumberStyles.Number, CultureInfo.InvariantCulture, out var charge)) return reply(false, false, null, $"Procedure {i + 1}: bad charges.");
             first = first == null || from < first ? from : first;
             last = last == null || to > last ? to : last;
-            lines.Add(new LineData { Code = V($"ProcedureCode{i}"), Name = V($"ProcDescription{i}") ?? V($"ProcedureCode{i}"), Billed = charge });
+            lines.Add(new LineData { Code = V($"ProcedureCode{i}"), Name = V($"ProcDescription{i}") is { Length: > 0 } d ? d : V($"ProcedureCode{i}"), Billed = charge });
         }
         if (lines.Count == 0) return reply(false, false, null, "At least one procedure is required.");
         var s = new SubmittedClaim

@@ -297,7 +297,7 @@ public static class MemberApiHost
     // Same rule the app applies before sending (IsPassword in part 006).
     static bool IsStrong(string pw, string user) =>
         pw.Length >= 8 && pw != "Password1" && pw.Any(char.IsUpper) && pw.Any(char.IsLower) && pw.Any(char.IsDigit)
-        && pw.Any(ch => "*%~!@$()-=[]{};:,.?|\"#&^_+<>/'".Contains(ch)) && !pw.Contains(user, StringComparison.OrdinalIgnoreCase);
+        && pw.Any(ch => "*%~!@$()-=[]{};:,.?|\"".Contains(ch)) && !pw.Contains(user, StringComparison.OrdinalIgnoreCase);
 
     static string MaskEmail(string e) => e == null || e.IndexOf('@') < 2 ? e : e[0] + new string('*', e.IndexOf('@') - 1) + e[e.IndexOf('@')..];
 }

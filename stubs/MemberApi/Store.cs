@@ -144,7 +144,7 @@ public class Store
         lock (cache)
         {
             if (cache.TryGetValue(name, out var c) && c.Stamp == stamp) return (T)c.Value;
-            var value = JsonConvert.DeserializeObject<T>(File.ReadAllText(path));
+            var value = JsonConvert.DeserializeObject<T>(File.ReadAllText(path), new JsonSerializerSettings { DefaultValueHandling = DefaultValueHandling.Include });
             cache[name] = (stamp, value);
             return value;
         }

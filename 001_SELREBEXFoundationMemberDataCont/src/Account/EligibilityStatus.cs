@@ -47,7 +47,7 @@ namespace SELREBEX.Foundation.Member.DataContracts.Account
         FutureEligUserWithoutRegistration,
         MaintenanceMode,
         LoginRequiringQuestionsAnswer,
-        SuspendedUserPassword,
+        SuspendedUserAccount,
         TemporaryPassword,
         MFASuspendedResetPassword,
         Failed_PasswordNeedsUpdate,

@@ -30,22 +30,26 @@ namespace Member.NativeApp.Services
 
             IsSessionActive = true;
             var version = ++timerVersion;
-            Device.StartTimer(TimeSpan.FromSeconds(1), () =>
+            Device.StartTimer(SessionDuration, () => CheckExpired(version));
+        }
+
+        private bool CheckExpired(int version)
+        {
+            if (version != timerVersion || !IsSessionActive)
             {
-                if (version != timerVersion || !IsSessionActive)
-                {
-                    return false;
-                }
-
-                if (DateTime.UtcNow - lastInteraction < SessionDuration)
-                {
-                    return true;
-                }
-
-                IsSessionActive = false;
-                OnSessionExpired?.Invoke(this, EventArgs.Empty);
                 return false;
-            });
+            }
+
+            var left = SessionDuration - (DateTime.UtcNow - lastInteraction);
+            if (left > TimeSpan.Zero)
+            {
+                Device.StartTimer(left, () => CheckExpired(version));
+                return false;
+            }
+
+            IsSessionActive = false;
+            OnSessionExpired?.Invoke(this, EventArgs.Empty);
+            return false;
         }
 
         public void EndTrackSession()

@@ -556,10 +556,10 @@ namespace Member.NativeApp.Views
                     viewModel.AuthenticationStatus = AuthStatus.InvalidPasswordAttempt;
                     break;
 
-                case LoginStatus.UserIsLocked:
+                case LoginStatus.SuspendedUserAccount:
                     viewModel.AuthenticationStatus = AuthStatus.UserLockout;
                     break;
-                case LoginStatus.SuspendedUserPassword:
+                case LoginStatus.UserIsLocked:
                     viewModel.AuthenticationStatus = AuthStatus.PasswordLockout;
                     break;
 

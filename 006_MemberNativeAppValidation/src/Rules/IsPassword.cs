@@ -45,19 +45,19 @@ namespace Member.NativeApp.Validation.Rules
             {
                 return false;
             }
-            else if (!new Regex("[(A-Z)]").IsMatch(value))
+            else if (!new Regex("[A-Z]").IsMatch(value))
             {
                 return false;
             }
-            else if (!new Regex("[(a-z)]").IsMatch(value))
+            else if (!new Regex("[a-z]").IsMatch(value))
             {
                 return false;
             }
-            else if (!new Regex("[(0-9)]").IsMatch(value))
+            else if (!new Regex("[0-9]").IsMatch(value))
             {
                 return false;
             }
-            else if (!new Regex("[*|%|~|!|@|$|(|)|-|=|[|\\]|{|}|;|:|,|.|?|\\||\"]").IsMatch(value))
+            else if (!new Regex("[*|%|~|!|@|$|(|)|\\-|=|[|\\]|{|}|;|:|,|.|?|\\||\"]").IsMatch(value))
             {
                 return false;
             }

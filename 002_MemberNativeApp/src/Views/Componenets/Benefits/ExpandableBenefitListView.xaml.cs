@@ -74,7 +74,7 @@ namespace Member.NativeApp.Views.Componenets.Benefits
             await NavigationHelper.OpenModal(
                 new DescriptionTooltip(dictionariesProvider[TooltipsRoot + "valueOfAllowedAmountInNetworkTooltipDescription"], null, "CLOSE")
                 {
-                    Title = dictionariesProvider[TooltipsRoot + "valueOfAllowedAmountInNetworkTooltipDescription"]
+                    Title = dictionariesProvider[TooltipsRoot + "valueOfAllowedAmountInNetworkTooltipTitle"]
                 }
             );
         }

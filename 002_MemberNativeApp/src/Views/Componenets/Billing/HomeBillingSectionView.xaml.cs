@@ -23,8 +23,8 @@ namespace Member.NativeApp.Views.Componenets.Billing
         public HomeBillingSectionView()
         {
             InitializeComponent();
-            // The section starts hidden; nothing in this file sets it visible again.
-            IsVisible = false;
+            BindingContext = viewModel = new GenericViewModel<BillingActivityResponseModel>();
+            Initialize();
         }
         
         async void Initialize()

@@ -42,10 +42,6 @@ namespace Member.NativeApp.Views.Componenets.GymReimbursement
                 ErrorHandlerService.ShowExceptionStackTrace(ex);
                 IsVisible = false;
             }
-
-            // This unconditional assignment overrides the eligibility result above, so the card is
-            // always hidden regardless of the FITNESS property.
-            IsVisible = false;
         }
     }
 }

@@ -294,7 +294,7 @@ namespace Member.NativeApp.Views.Componenets.TreatmentCost
                 return value;
             }
 
-            return Application.Current.Resources[key];
+            return Application.Current.Resources.TryGetValue(key, out value) ? value : Application.Current.Resources[key];
         }
     }
 }

@@ -102,7 +102,7 @@ namespace Member.NativeApp.Views.Componenets.Claims.MedicalClaims.PageDataTempla
         {
             if (root.Resources != null && root.Resources.TryGetValue(key, out var value))
                 return value;
-            return Application.Current?.Resources[key];
+            return Application.Current != null && Application.Current.Resources.TryGetValue(key, out value) ? value : null;
         }
     }
 }

@@ -130,9 +130,9 @@ namespace Member.NativeApp.Views.Componenets.Claims.MedicalClaims.PageDataTempla
             {
                 return value;
             }
-            // Falls back to the application dictionary; its indexer throws if the key is missing there
-            // too, and yields null without a running application.
-            return Application.Current?.Resources[key];
+            // Falls back to the application dictionary and its merged dictionaries; null when the key is
+            // missing there too or no application runs.
+            return Application.Current != null && Application.Current.Resources.TryGetValue(key, out value) ? value : null;
         }
     }
 }
