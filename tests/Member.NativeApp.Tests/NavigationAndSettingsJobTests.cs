@@ -1,5 +1,6 @@
-using System.Reflection;
+using System.Linq;
 using FormsTextPlatform;
+using Xamarin.Forms;
 using Xunit;
 using Xunit.Abstractions;
 
@@ -14,16 +15,18 @@ namespace Member.NativeApp.Tests
         public void Explore()
         {
             using var app = new AppSession();
-            var sw=System.Diagnostics.Stopwatch.StartNew(); app.SignIn("jsmith", "Harbor#2024"); output.WriteLine("signin "+sw.ElapsedMilliseconds); sw.Restart(); app.Do("tap menu"); output.WriteLine("menu "+sw.ElapsedMilliseconds);sw.Restart(); app.Do("tap Settings"); output.WriteLine("settings "+sw.ElapsedMilliseconds);
-            var t = typeof(TextPlatform);
-            for (int i = 0; i < 5; i++)
+            app.SignIn("jsmith", "Harbor#2024");
+            app.Do("tap menu");
+            var s = TextPlatform.Invoke(() =>
             {
-                var ctx = t.GetField("context", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-                var ops = ctx.GetType().GetField("Ops").GetValue(ctx);
-                var timers = (System.Collections.ICollection)t.GetField("timers", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-                output.WriteLine($"pending={t.GetField("pending", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)} ops={ops} timers={timers.Count}");
-                System.Threading.Thread.Sleep(1000);
-            }
+                var page = (Member.NativeApp.Views.HomePage)((NavigationPage)Application.Current.MainPage).CurrentPage;
+                var menu = (Element)typeof(SlideOverKit.MenuContainerPage).GetProperty("SlideMenu").GetValue(page);
+                var sb = new System.Text.StringBuilder();
+                foreach (var iv in menu.Descendants().OfType<Member.NativeApp.Views.Controls.IconView>())
+                    sb.AppendLine($"{iv.Source?.GetType().Name} {(iv.Source as FileImageSource)?.File} ctx={iv.BindingContext?.GetType().Name}");
+                return sb.ToString();
+            });
+            output.WriteLine(s);
         }
     }
 }

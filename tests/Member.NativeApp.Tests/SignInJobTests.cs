@@ -3,7 +3,6 @@ using System.Linq;
 using FormsTextPlatform;
 using Member.NativeApp.Constants;
 using Member.NativeApp.Services;
-using Member.NativeApp.Validation.Rules;
 using Member.NativeApp.Views;
 using Plugin.Fingerprint;
 using Plugin.Fingerprint.Abstractions;
@@ -135,15 +134,6 @@ namespace Member.NativeApp.Tests
             Assert.StartsWith("== LoginPage", screen);
             Assert.Contains("loginPage.sessionExpiredMessage", screen);
             Assert.Contains(TextPlatform.Invoke(() => TextPlatform.App.MainPage.Navigation.NavigationStack.ToList()), p => p is HomePage);
-        }
-
-        [Theory]
-        [InlineData("Ocean-2030x", true)]
-        [InlineData("(cean!2030x", false)]
-        [InlineData("OCEAN!2030)", false)]
-        public void New_password_rule_reads_a_hyphen_as_special_and_brackets_not_as_letters(string value, bool valid)
-        {
-            Assert.Equal(valid, new IsPassword("pmiller").Validate(value));
         }
     }
 }

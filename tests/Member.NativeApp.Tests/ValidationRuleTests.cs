@@ -25,6 +25,10 @@ namespace Member.NativeApp.Tests
         [InlineData("nocaps!42x", false)]
         [InlineData("NOLOWER!42", false)]
         [InlineData("NoDigits!xy", false)]
+        [InlineData("NoSymbol42x", false)]
+        [InlineData("Ocean-2030x", true)]
+        [InlineData("(cean!2030x", false)]
+        [InlineData("OCEAN!2030)", false)]
         [InlineData("Jdoe!42xyz", false)]
         public void IsPassword_applies_each_strength_rule_and_refuses_the_username(string value, bool valid)
         {

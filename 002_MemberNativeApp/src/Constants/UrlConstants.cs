@@ -71,7 +71,7 @@ namespace Member.NativeApp.Constants
         {
             public static string GetTreatmentSummaryByStatus => Api("tcn/gettreatmentsummarybystatus");
             public static string GetCostEstimates => Api("tcn/getcostestimates");
-            public static string RetriveAddresses => Api("tcn/retrieveaddresses");
+            public static string RetriveAddresses => Api("tcn/retriveaddresses");
             public static string TreatmentEntityDetail => Api("tcn/treatmententitydetail");
             public static string GetDomesticNetworks => Api("tcn/getdomesticnetworks");
             public static string GetCatalogData => Api("tcn/getcatalogdata");
