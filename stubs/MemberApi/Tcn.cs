@@ -103,7 +103,7 @@ public static class Tcn
         var name = req.EntitySearchBy?.Name?.Trim();
         var found = tcn.Providers
             .Where(p => p.Networks.Contains(c.Plan.Network) && p.Specialties.Intersect(t.Specialties).Any())
-            .Where(p => Matches(req.EntityCode, new[] { p.Code }) && Matches(req.Specialty, p.Specialties) && Matches(req.DomesticNetwork, p.DomesticNetworks)
+            .Where(p => Matches(req.EntityCode, new[] { p.Code }) && Matches(req.Specialty, p.Specialties) && Matches(req.DomesticNetwork?.SelectMany(d => d.Split(',')), p.DomesticNetworks)
                 && Matches(req.Network, p.Programs) && Matches(req.Gender, new[] { p.Gender ?? "" }) && Matches(req.Language, p.Language))
             .Where(p => string.IsNullOrEmpty(name) || (p.Code == "P" && p.FullName.Contains(name, StringComparison.OrdinalIgnoreCase)))
             .Select(p => (p, Places: p.Locations.Select(l => (l, Miles: Math.Round(Miles(loc.Latitude, loc.Longitude, l.Lat, l.Lon), 1))).Where(x => x.Miles <= radius).OrderBy(x => x.Miles).ToList()))

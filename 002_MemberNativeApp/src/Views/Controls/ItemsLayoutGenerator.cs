@@ -244,9 +244,8 @@ namespace Member.NativeApp.Views.Controls
                     view = v;
                     break;
                 case ViewCell cell when cell.View != null:
-                    view = cell.View;
-                    // The cell's own context is the item too, for bindings placed on the cell.
-                    cell.BindingContext = item;
+                    // Wrapped, so a binding on the cell view's own BindingContext reads the item.
+                    view = new ContentView { Content = cell.View };
                     break;
                 default:
                     view = new Label { Text = item?.ToString() };
