@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using FormsTextPlatform;
 using Member.NativeApp.Droid;
 using MemberApi;
@@ -21,6 +22,11 @@ namespace Member.NativeApp.Tests
     public sealed class AppSession : IDisposable
     {
         private readonly WebApplication server;
+
+        // The device reports the start program's version, as the installed app would (the entry
+        // assembly here is the test host).
+        static AppSession() => Environment.SetEnvironmentVariable("MEMBERAPP_VERSION",
+            typeof(Program).Assembly.GetCustomAttribute<AssemblyInformationalVersionAttribute>().InformationalVersion.Split('+')[0]);
 
         public AppSession(Action<string> changeData = null, bool online = true)
         {

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Reflection;
 using FormsTextPlatform;
 using Member.NativeApp.Constants;
-using Member.NativeApp.Droid;
 using Member.NativeApp.Views.Componenets.FindProvider;
 using NativeMedia;
 using Plugin.Connectivity;
@@ -20,9 +19,6 @@ namespace Member.NativeApp.Tests
 {
     public class NavigationAndSettingsJobTests
     {
-        static NavigationAndSettingsJobTests() => Environment.SetEnvironmentVariable("MEMBERAPP_VERSION",
-            typeof(Program).Assembly.GetCustomAttribute<AssemblyInformationalVersionAttribute>().InformationalVersion.Split('+')[0]);
-
         static AppSession SignedIn(string user = "jsmith", string password = "Harbor#2024", Action<string> data = null)
         {
             var app = new AppSession(data);

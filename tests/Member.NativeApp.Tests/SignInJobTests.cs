@@ -44,7 +44,6 @@ namespace Member.NativeApp.Tests
             CrossFingerprint.Set(sensor, true);
             Preferences.Set(UserSettingsConstants.IsTouchIDEnabled, false);
             Preferences.Set(UserSettingsConstants.IsFaceIDEnabled, false);
-            Environment.SetEnvironmentVariable("MEMBERAPP_VERSION", "1.0.0.010126");
             try
             {
                 using var app = new AppSession();
@@ -60,7 +59,6 @@ namespace Member.NativeApp.Tests
             finally
             {
                 CrossFingerprint.Set(AuthenticationType.None, true);
-                Environment.SetEnvironmentVariable("MEMBERAPP_VERSION", null);
             }
         }
 
