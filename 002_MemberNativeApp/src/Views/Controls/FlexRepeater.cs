@@ -24,29 +24,11 @@ namespace Member.NativeApp.Views.Controls
                 propertyChanged: (b, o, n) => ((FlexRepeater)b).generator.Refresh());
 
         readonly ItemsLayoutGenerator generator;
-        EventHandler<ItemTappedEventArgs> itemTapped;
 
         public FlexRepeater()
         {
             Direction = FlexDirection.Column;
-            generator = new ItemsLayoutGenerator(this, CreateSpacer, null)
-            {
-                ItemTapped = (item, index) => itemTapped?.Invoke(this, new ItemTappedEventArgs(null, item, index))
-            };
-        }
-
-        /// <summary>Raised when an item's view is tapped; Item is the item of ItemsSource.</summary>
-        public event EventHandler<ItemTappedEventArgs> ItemTapped
-        {
-            add
-            {
-                itemTapped += value;
-                generator.EnableTaps();
-            }
-            remove
-            {
-                itemTapped -= value;
-            }
+            generator = new ItemsLayoutGenerator(this, CreateSpacer, null);
         }
 
         public IEnumerable ItemsSource
@@ -67,9 +49,6 @@ namespace Member.NativeApp.Views.Controls
             get => (double)GetValue(SpanProperty);
             set => SetValue(SpanProperty, value);
         }
-
-        /// <summary>Rebuilds the item views from the current ItemsSource.</summary>
-        public void Refresh() => generator.Refresh();
 
         View CreateSpacer(int index)
         {

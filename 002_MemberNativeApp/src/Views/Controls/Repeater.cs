@@ -29,10 +29,6 @@ namespace Member.NativeApp.Views.Controls
             BindableProperty.Create(nameof(IsStriped), typeof(bool), typeof(Repeater), false,
                 propertyChanged: (b, o, n) => ((Repeater)b).generator.Refresh());
 
-        public static readonly BindableProperty StripeColorProperty =
-            BindableProperty.Create(nameof(StripeColor), typeof(Color), typeof(Repeater), Color.FromHex("#EFF2F5"),
-                propertyChanged: (b, o, n) => ((Repeater)b).generator.Refresh());
-
         readonly ItemsLayoutGenerator generator;
         EventHandler<ItemTappedEventArgs> itemTapped;
 
@@ -89,21 +85,12 @@ namespace Member.NativeApp.Views.Controls
             set => SetValue(IsStripedProperty, value);
         }
 
-        public Color StripeColor
-        {
-            get => (Color)GetValue(StripeColorProperty);
-            set => SetValue(StripeColorProperty, value);
-        }
-
-        /// <summary>Rebuilds the item views from the current ItemsSource.</summary>
-        public void Refresh() => generator.Refresh();
-
         void Decorate(View view, int index)
         {
             // Only a striped list touches the item's background, so template bindings on it stay.
             if (IsStriped)
             {
-                view.BackgroundColor = index % 2 == 1 ? StripeColor : generator.OriginalBackgroundOf(view);
+                view.BackgroundColor = index % 2 == 1 ? Color.FromHex("#EFF2F5") : generator.OriginalBackgroundOf(view);
             }
         }
     }
