@@ -20,8 +20,16 @@ namespace Member.NativeApp.Tests
             app.Do("tap medicalCostEstimate.page.searchBarInstructions");
             app.Do("type searchBar knee");
             app.Do("tap MRI of Knee without Contrast");
-            app.Do("tap medicalCostEstimate.page.findButton");
+            Until(app, "tap medicalCostEstimate.page.findButton", "results (");
             return app;
+        }
+
+        // The estimator loads off the UI thread; the screen is read again until that load shows.
+        static string Until(AppSession app, string command, string text)
+        {
+            var screen = app.Do(command);
+            for (var i = 0; i < 20 && !screen.Contains(text); i++) screen = app.Do("show");
+            return screen;
         }
 
         [Fact]
@@ -43,7 +51,7 @@ namespace Member.NativeApp.Tests
             app.Do("tap Park Slope Orthopedics");
             Assert.Contains("Label: 506 6th St", app.Do("tap CloseButton"));
 
-            screen = app.Do("tap averageCost.page.item.estimateButton");
+            screen = Until(app, "tap averageCost.page.item.estimateButton", "$229.84");
             Assert.StartsWith("== TreatmentCostDetailsPage", screen);
             Assert.Contains("Label: Brooklyn Heights Open MRI", screen);
             Assert.Contains("$51.46 averageCost.details.comparisonLess", screen);
@@ -67,7 +75,7 @@ namespace Member.NativeApp.Tests
         public void Filters_refuse_an_unknown_zip_and_apply_county_network_and_distance()
         {
             using var app = OpenKneeMriResults();
-            app.Do("tap claims.claimsLandingPage.filterView.title");
+            Until(app, "tap claims.claimsLandingPage.filterView.title", "Entry: 11201");
             Assert.Contains("Label: averageCost.filters.invalidZipCode", app.Do("type 11201 99999"));
             Assert.StartsWith("== DescriptionTooltip", app.Do("tap averageCost.filters.applyButton"));
             app.Do("tap CloseButton");
@@ -75,15 +83,34 @@ namespace Member.NativeApp.Tests
             Assert.Contains("(options: Nassau, New Hyde Park, NY | Queens, Glen Oaks, NY)", app.Do("type 99999 11040"));
             app.Do("type \"Nassau, New Hyde Park, NY\" Queens");
             app.Do("tap Harbor Logistics Preferred");
-            var screen = app.Do("tap averageCost.filters.applyButton");
+            var screen = Until(app, "tap averageCost.filters.applyButton", "results (3)");
             Assert.Contains("Glen Oaks, NY, 11040", screen);
             Assert.Contains("Label: $1,859.20", screen);
             Assert.Contains("results (3)", screen);
             Assert.Contains("Label: Gowanus Imaging Associates", screen);
 
-            app.Do("tap claims.claimsLandingPage.filterView.title");
+            Until(app, "tap claims.claimsLandingPage.filterView.title", "Entry: 11040");
             app.Do("type \"25 mi\" 5 mi");
-            Assert.Contains("averageCost.page.cannotCreateEstimate", app.Do("tap averageCost.filters.applyButton"));
+            Assert.Contains("averageCost.page.cannotCreateEstimate", Until(app, "tap averageCost.filters.applyButton", "averageCost.page.cannotCreateEstimate"));
+        }
+
+        [Fact]
+        public void Benefit_category_opens_the_estimator_on_its_own_treatments_and_a_restricted_member_gets_no_choice()
+        {
+            using var app = new AppSession();
+            app.SignIn("jsmith", "Harbor#2024");
+            app.Do("tap Benefits");
+            app.Do("tap VIEW MEDICAL");
+            Until(app, "tap Diagnostic Tests", "benefits.benefitCoverageView.costEstimateLinkText");
+            Assert.StartsWith("== TreatmentCostSelectPage: Diagnostic Tests", app.Do("tap benefits.benefitCoverageView.costEstimateLinkText"));
+            var screen = app.Do("tap medicalCostEstimate.page.searchBarInstructions");
+            Assert.Contains("Label: Cardiac Stress Test", screen);
+            Assert.DoesNotContain("Knee Arthroscopy", screen);
+
+            app.Do("back");
+            screen = app.Do("type CustomerPicker Lucas");
+            Assert.Contains("Label: medicalCostEstimate.page.treatmentSelectorUnavailable", screen);
+            Assert.DoesNotContain("medicalCostEstimate.page.findButton", screen);
         }
 
         [Theory]
