@@ -10,7 +10,8 @@ namespace Member.NativeApp.Droid
 {
     /// <summary>
     /// The app's start here, in place of MainActivity: the text platform stands in for the
-    /// Android host. The server address is the first argument or MEMBERAPP_SERVER.
+    /// Android host. The server address is the first argument or MEMBERAPP_SERVER; the DMZ
+    /// server is MEMBERAPP_DMZ_SERVER, by default the same.
     /// </summary>
     public static class Program
     {
@@ -24,6 +25,7 @@ namespace Member.NativeApp.Droid
         {
             TextPlatform.Init();
             App.ServerHost = serverHost;
+            UrlConstants.DmzHost = Environment.GetEnvironmentVariable("MEMBERAPP_DMZ_SERVER") ?? serverHost;
             IoCBuilder.Configure();
             TextPlatform.UserInteraction -= ExtendSession;
             TextPlatform.UserInteraction += ExtendSession;

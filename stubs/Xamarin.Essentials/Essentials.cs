@@ -1,6 +1,5 @@
-// Stand-in for Xamarin.Essentials: the device APIs the app calls, in memory, on an Android-like device; opened links print a line and are recorded (no registry serves a working build here).
+// Stand-in for Xamarin.Essentials: the device APIs the app calls (preferences in a file, the rest in memory), on an Android-like device; opened links print a line and are recorded (no registry serves a working build here).
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -70,17 +69,45 @@ namespace Xamarin.Essentials
 
     public static class Permissions { }
 
+    /// <summary>
+    /// Kept in a file, so they last across starts as on a device: MEMBERAPP_PREFERENCES names it,
+    /// by default "MemberApp/preferences" under the user's local data folder. A line a key: the
+    /// key, a tab, then "s:" or "b:" and the value, both escaped.
+    /// </summary>
     public static class Preferences
     {
-        private static readonly ConcurrentDictionary<string, object> values = new ConcurrentDictionary<string, object>();
+        private static readonly object gate = new object();
 
-        public static string Get(string key, string defaultValue) => values.TryGetValue(key, out var value) && value is string text ? text : defaultValue;
+        private static string FilePath => Environment.GetEnvironmentVariable("MEMBERAPP_PREFERENCES")
+            ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "MemberApp", "preferences");
 
-        public static bool Get(string key, bool defaultValue) => values.TryGetValue(key, out var value) && value is bool flag ? flag : defaultValue;
+        public static string Get(string key, string defaultValue) => Read(key, "s:") ?? defaultValue;
 
-        public static void Set(string key, bool value) => values[key] = value;
+        public static bool Get(string key, bool defaultValue) => bool.TryParse(Read(key, "b:"), out var flag) ? flag : defaultValue;
 
-        public static void Set(string key, string value) => values[key] = value;
+        public static void Set(string key, bool value) => Write(key, "b:" + value);
+
+        public static void Set(string key, string value) => Write(key, value == null ? "" : "s:" + value);
+
+        private static Dictionary<string, string> Load() => !File.Exists(FilePath) ? new Dictionary<string, string>()
+            : File.ReadAllLines(FilePath).Select(line => line.Split('\t')).ToDictionary(p => Uri.UnescapeDataString(p[0]), p => Uri.UnescapeDataString(p[1]));
+
+        private static string Read(string key, string type)
+        {
+            lock (gate)
+                return Load().TryGetValue(key, out var value) && value.StartsWith(type) ? value.Substring(type.Length) : null;
+        }
+
+        private static void Write(string key, string value)
+        {
+            lock (gate)
+            {
+                var values = Load();
+                values[key] = value;
+                Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(FilePath)));
+                File.WriteAllLines(FilePath, values.Select(p => Uri.EscapeDataString(p.Key) + "\t" + Uri.EscapeDataString(p.Value)));
+            }
+        }
     }
 
     public static class VersionTracking

@@ -3,6 +3,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using FormsTextPlatform;
 using Member.NativeApp.Droid;
 using MemberApi;
@@ -24,9 +25,14 @@ namespace Member.NativeApp.Tests
         private readonly WebApplication server;
 
         // The device reports the start program's version, as the installed app would (the entry
-        // assembly here is the test host).
-        static AppSession() => Environment.SetEnvironmentVariable("MEMBERAPP_VERSION",
-            typeof(Program).Assembly.GetCustomAttribute<AssemblyInformationalVersionAttribute>().InformationalVersion.Split('+')[0]);
+        // assembly here is the test host), and keeps its preferences in this run's own file.
+        [ModuleInitializer]
+        internal static void Device()
+        {
+            Environment.SetEnvironmentVariable("MEMBERAPP_VERSION",
+                typeof(Program).Assembly.GetCustomAttribute<AssemblyInformationalVersionAttribute>().InformationalVersion.Split('+')[0]);
+            Environment.SetEnvironmentVariable("MEMBERAPP_PREFERENCES", Path.Combine(Path.GetTempPath(), "memberapp-preferences-" + Guid.NewGuid().ToString("N")));
+        }
 
         public AppSession(Action<string> changeData = null, bool online = true)
         {
@@ -57,6 +63,13 @@ namespace Member.NativeApp.Tests
         public string Screen => TextPlatform.Screen();
 
         public string Do(string command) => TextPlatform.Execute(command);
+
+        /// <summary>The app quit and started again on the same device, against the same server.</summary>
+        public string Restart()
+        {
+            Program.Start(Url);
+            return Screen;
+        }
 
         public string SignIn(string user, string password)
         {

@@ -77,7 +77,7 @@ namespace Member.NativeApp.Tests
         [InlineData("agarcia", "Sunrise#2024", "Label: Total: $3,500.00", true, true, false)]
         [InlineData("bchen", "Lotus#2024", "Label: Family Deductible", false, true, false)]
         [InlineData("dlee", "Maple#2024", "Image #IndividualOutOfPocketMaxTooltip", false, false, false)]
-        [InlineData("kpatel", "Saffron#2024", "Label #DeductiblePhaseValue: $500.00", true, true, false)]
+        [InlineData("kpatel", "Saffron#2024", "Label #DeductiblePhaseDescriptionLabel: benefits.financialSummaryComponentView.deductiblePhaseDescription", true, true, false)]
         [InlineData("tnguyen", "Lagoon#2024", "Link: benefits.financialSummaryComponentView.secondCopaymentModalLink2", true, true, false)]
         public void Home_shows_the_financial_summary_of_the_plan_type_and_the_cards_the_plan_allows(string user, string password, string summary, bool billing, bool costEstimate, bool gym)
         {

@@ -37,9 +37,9 @@ namespace Member.NativeApp.Tests
         }
 
         [Theory]
-        [InlineData(AuthenticationType.Fingerprint, "setupTouchIDPage", "TouchID", "loginPage.touchIDButton", UserSettingsConstants.IsTouchIDEnabled)]
-        [InlineData(AuthenticationType.Face, "setupFaceIDPage", "FaceID", "loginPage.faceIDButton", UserSettingsConstants.IsFaceIDEnabled)]
-        public void Biometric_sign_in_once_enabled_on_the_setup_page(AuthenticationType sensor, string setup, string toggle, string button, string setting)
+        [InlineData(AuthenticationType.Fingerprint, "setupTouchIDPage", "TouchID", UserSettingsConstants.IsTouchIDEnabled)]
+        [InlineData(AuthenticationType.Face, "setupFaceIDPage", "FaceID", UserSettingsConstants.IsFaceIDEnabled)]
+        public void Biometric_sign_in_on_a_later_start_once_enabled_on_the_setup_page(AuthenticationType sensor, string setup, string toggle, string setting)
         {
             CrossFingerprint.Set(sensor, true);
             Preferences.Set(UserSettingsConstants.IsTouchIDEnabled, false);
@@ -52,9 +52,40 @@ namespace Member.NativeApp.Tests
                 app.Do("tap " + toggle);
                 Assert.True(Preferences.Get(setting, false));
                 app.Do("tap benefits.privacyPolicyPopup.closeButtonText");
-                app.Do("tap menu");
-                Assert.StartsWith("== LoginPage", app.Do("tap SignOutRow"));
-                Assert.Contains("Hi, John!", app.Do("tap " + button));
+                Assert.Contains("Hi, John!", app.Restart());
+            }
+            finally
+            {
+                CrossFingerprint.Set(AuthenticationType.None, true);
+            }
+        }
+
+        [Fact]
+        public void Biometric_sign_in_ends_in_an_alert_without_saved_user_when_switched_off_or_locked()
+        {
+            CrossFingerprint.Set(AuthenticationType.Fingerprint, true);
+            Preferences.Set(UserSettingsConstants.Username, "");
+            Preferences.Set(UserSettingsConstants.IsTouchIDEnabled, true);
+            try
+            {
+                using var app = new AppSession();
+                app.Do("tap loginPage.touchIDButton");
+                Assert.Contains("androidFingerprintIsOff", app.Do("tap loginPage.biometricAuthenticationValidationCancelText"));
+                app.Do("tap OK");
+                app.Do("tap loginPage.touchIDButton");
+                Assert.StartsWith("== LoginPage", app.Do("tap loginPage.biometricAuthenticationValidationConfirmText"));
+
+                Preferences.Set(UserSettingsConstants.Username, "jsmith");
+                Preferences.Set(UserSettingsConstants.IsTouchIDEnabled, false);
+                Assert.Contains("androidFingerprintIsOff", app.Do("tap loginPage.touchIDButton"));
+                app.Do("tap OK");
+
+                Preferences.Set(UserSettingsConstants.IsTouchIDEnabled, true);
+                CrossFingerprint.Set(AuthenticationType.Fingerprint, false);
+                app.Do("tap loginPage.touchIDButton");
+                CrossFingerprint.Set(AuthenticationType.Fingerprint, true);
+                app.Do("tap loginPage.biometricAuthenticationLockedConfirmationText");
+                Assert.Contains("biometricAuthenticationLockedMessage", app.Do("tap loginPage.touchIDButton"));
             }
             finally
             {
@@ -87,6 +118,9 @@ namespace Member.NativeApp.Tests
             Assert.Contains("popup TemporaryPasswordSuccesfullyResentPopup", app.Do("tap signInWithTemporaryPasswordPage.resendEmailButton"));
             app.Do("tap CloseButton");
             Assert.NotEqual(first, app.Store.TemporaryPassword("pmiller"));
+            app.Do("type Username pmillr");
+            app.Do("type Password " + app.Store.TemporaryPassword("pmiller"));
+            Assert.Contains("invalidCredentialsErrorMessage", app.Do("tap signInWithTemporaryPasswordPage.signInButton"));
             app.Do("type Username pmiller");
             app.Do("type Password " + app.Store.TemporaryPassword("pmiller"));
             Assert.StartsWith("== SetNewPasswordPage", app.Do("tap signInWithTemporaryPasswordPage.signInButton"));
@@ -122,16 +156,32 @@ namespace Member.NativeApp.Tests
             Assert.StartsWith(page, app.SignIn(user, password));
         }
 
-        [Fact]
-        public void Idle_session_pushes_the_sign_in_page_with_its_message()
+        [Theory]
+        [InlineData("jsmith", "Harbor#2024", null)]
+        [InlineData("rlopez", "Canyon#2024", "mfa")]
+        [InlineData("ewilson", "Autumn#2023", "new password")]
+        public void Idle_session_pushes_the_sign_in_page_with_its_message(string user, string password, string then)
         {
             using var app = new AppSession();
             SessionManager.Instance.EndTrackSession();
             SessionManager.Instance.SessionDuration = TimeSpan.FromSeconds(1);
-            var screen = app.SignIn("jsmith", "Harbor#2024");
+            var screen = app.SignIn(user, password);
+            if (then == "mfa")
+            {
+                app.Do("type Code " + app.Store.MfaCode(user));
+                screen = app.Do("tap mFAVerificationPage.submitButtonText");
+            }
+            else if (then == "new password")
+            {
+                app.Do("type NewPassword Ocean-2030x");
+                app.Do("type ConfirmPassword Ocean-2030x");
+                app.Do("tap setNewPasswordPage.submitButton");
+                screen = app.Do("tap CloseButton");
+            }
             Assert.StartsWith("== LoginPage", screen);
-            Assert.Contains("loginPage.sessionExpiredMessage", screen);
-            Assert.Contains(TextPlatform.Invoke(() => TextPlatform.App.MainPage.Navigation.NavigationStack.ToList()), p => p is HomePage);
+            var pages = TextPlatform.Invoke(() => TextPlatform.App.MainPage.Navigation.NavigationStack.ToList());
+            Assert.True(pages.Last() is LoginPage { SessionExpired: true });
+            Assert.Contains(pages, p => p is HomePage);
         }
     }
 }

@@ -8,7 +8,8 @@ namespace Member.NativeApp.Constants
     {
         public const string OppdUrl = "http://127.0.0.1:5080";
 
-        public static string DmzHost => OppdUrl;
+        /// <summary>A setting: the start points it at this machine's server.</summary>
+        public static string DmzHost { get; set; } = OppdUrl;
 
         public static string Host => App.ServerHost.TrimEnd('/');
 
@@ -31,7 +32,7 @@ namespace Member.NativeApp.Constants
             public static string RequestMfaCode => Api("account/requestmfacode");
             public static string SetPassword => Api("account/setpassword");
             public static string GetIdCards => Api("account/getidcards");
-            public static string CreateAccountPage => Host + "/account/create";
+            public static string CreateAccountPage => Host + "/register";
         }
 
         public static class Benefits

@@ -38,6 +38,11 @@ namespace Member.NativeApp.Services
 
             var token = values.First();
             App.Container.Resolve<ITokenProvider>().SetToken(token);
+            UseToken(token);
+        }
+
+        private static void UseToken(string token)
+        {
             var client = App.Container.Resolve<IRestClient>();
             client.RemoveHeader(AuthorizationHeader);
             client.AddHeader(AuthorizationHeader, "Bearer " + token);
@@ -49,13 +54,14 @@ namespace Member.NativeApp.Services
         }
 
         /// <summary>
-        /// Biometric sign-in: the profile of the saved username, for the session the client still
-        /// holds. A refusal is an AuthWithToucIDException.
+        /// Biometric sign-in: the profile of the saved username, sent with the token kept from
+        /// the last sign-in on this device. A refusal is an AuthWithToucIDException.
         /// </summary>
         public static async Task<LoginResponseModel> RetrieveProfile(string username)
         {
             try
             {
+                UseToken(await App.Container.Resolve<ITokenProvider>().GetToken());
                 return await PostLogin(UrlConstants.Account.RetrieveProfile, new LoginRequestModel { UserName = username });
             }
             catch (Exception exception)

@@ -1,3 +1,6 @@
+using Member.NativeApp.Constants;
+using Member.NativeApp.Content;
+using Member.NativeApp.Views.Controls;
 using Member.NativeApp.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -19,6 +22,19 @@ namespace Member.NativeApp.Views
             // Back/Next commands and the converter-bound text labels resolve against this view
             // model.
             BindingContext = new InstructViewModel();
+
+            // The qualifying rules are the content's fitness instruction bullets.
+            if (ContentProvider.Current.Datasources?.FitnessInstructions?.Bullet_List != null)
+            {
+                foreach (var bulletText in ContentProvider.Current.Datasources.FitnessInstructions.Bullet_List)
+                {
+                    var bulletListItemView = new BulletListItemView();
+                    var bulletTextLabel = new Label { Text = bulletText, Margin = new Thickness(0, 0, 0, 4), FontFamily = StyleConstants.DefaultFontFamily("Regular") };
+                    Grid.SetColumn(bulletTextLabel, 1);
+                    bulletListItemView.Children.Add(bulletTextLabel);
+                    BulletListContainer.Children.Add(bulletListItemView);
+                }
+            }
         }
     }
 }

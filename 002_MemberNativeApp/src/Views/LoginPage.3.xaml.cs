@@ -12,7 +12,6 @@ using Member.NativeApp.ViewModels;
 
 namespace Member.NativeApp.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class LoginPage : MemberBasePage
     {
         #region Private Methods
@@ -103,31 +102,6 @@ namespace Member.NativeApp.Views
                 return false;
             }
         }
-
-        /// <summary>
-        /// Only reached for fingerprint lockout; text comes from downloaded content, then a
-        /// built-in sentence per platform.
-        /// </summary>
-        private async Task DisplayTouchIdIsLockAlert()
-        {
-            string message = "Touch ID is Locked.";
-            switch (Device.RuntimePlatform)
-            {
-                case Device.iOS:
-                    message = ContentProvider.Current.Dictionaries?["loginPage.iOSTouchIDIsLockedMessage"];
-                    if (message == null)
-                        message = "Touch ID is Locked. For your security, sign in with your username and password";
-                    break;
-                case Device.Android:
-                    message = ContentProvider.Current.Dictionaries?["loginPage.androidFingerprintIsLockedMessage"];
-                    if (message == null)
-                        message = "Fingerprint Authentication is Locked. For your security, sign in with your username and password";
-                    break;
-            }
-
-            await DisplayAlert(string.Empty, message, "OK");
-        }
-
         #endregion
     }
 }

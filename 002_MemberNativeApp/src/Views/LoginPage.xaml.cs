@@ -360,7 +360,7 @@ namespace Member.NativeApp.Views
             var username = Preferences.Get(UserSettingsConstants.Username, string.Empty);
             var biometricType = await CrossFingerprint.Current.GetAuthenticationTypeAsync();
 
-            if (await ValidateTouchID(displayAlert))
+            if (await ValidateTouchID(displayAlert) && await ShowTouchIDButton(displayAlert))
             {
                 // Masks everything after the third character. For example, "jsmith" is shown as
                 // "jsm******". This relies on the saved username having at least 3 characters.

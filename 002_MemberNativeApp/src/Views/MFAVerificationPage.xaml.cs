@@ -121,6 +121,7 @@ namespace Member.NativeApp.Views
                                     AuthenticationService.SetAuthHeader(response);
                                     UserProvider.Current.UpdateUserProfile(loginResponse.UserProfile);
                                     AnalyticProvider.Current.LogEvent("account_verified");
+                                    SessionManager.Instance.ExtendSession();
                                     await Navigation.PushAsync(new HomePage());
                                     break;
                             }

@@ -100,6 +100,7 @@ namespace Member.NativeApp.Views
                         AuthenticationService.SetAuthHeader(response);
                         UserProvider.Current.UpdateUserProfile(loginResponse.UserProfile);
 						AnalyticProvider.Current.LogEvent("new_password_saved");
+						SessionManager.Instance.ExtendSession();
 
 						// The home page is pushed on top of this page rather than replacing it.
 						await Navigation.PushAsync(new HomePage(true));

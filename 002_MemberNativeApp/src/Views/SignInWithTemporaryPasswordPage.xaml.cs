@@ -88,6 +88,7 @@ namespace Member.NativeApp.Views
                             break;
 
                         case LoginStatus.InvalidPassword:
+                        case LoginStatus.UserNotFound:
                         case LoginStatus.ServerError:
                             // The password input is replaced rather than cleared so the entry
                             // empties while keeping its validation rules and focus-out handler.

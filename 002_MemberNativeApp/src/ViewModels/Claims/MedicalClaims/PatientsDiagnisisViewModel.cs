@@ -27,9 +27,10 @@ namespace Member.NativeApp.ViewModels.Claims.MedicalClaims
             ValidateDiagnosisCodeCommand = new RelayCommand(() => DiagnosisCode = DiagnosisCode?.Trim().ToUpperInvariant());
             ShowDiagnosisCodeTooltipCommand = new RelayCommand(async () => await ShowDiagnosisCodeTooltipAsync());
 
-            // Sorted by first name; the signed-in member is selected, and a single member or an
-            // individual plan leaves nothing to choose.
-            Members = UserProvider.Current.ExtendedProfile?.CoreEligibility?.Members?.Select(m => new MemberViewModel(m, false)).OrderBy(m => m.GetFName).ToList() ?? new List<MemberViewModel>();
+            // Members whose Privacy flag is true, as on the claims page, sorted by first name; the
+            // signed-in member is selected, and a single member or an individual plan leaves
+            // nothing to choose.
+            Members = UserProvider.Current.ExtendedProfile?.CoreEligibility?.Members?.Where(m => m.Privacy).Select(m => new MemberViewModel(m, false)).OrderBy(m => m.GetFName).ToList() ?? new List<MemberViewModel>();
             var currentMemeCk = UserProvider.Current.AdditionalProfile?.AdditionalElig?.MemberDet?.MemeCk;
             SelectedIndex = Math.Max(Members.FindIndex(m => m.MemeCk == currentMemeCk), Members.Any() ? 0 : -1);
             IsReadonlyName = UserProvider.Current.IsIndividualPlan || Members.Count <= 1;
