@@ -40,7 +40,7 @@ namespace SELREBEX.Foundation.Member.DataContracts.Benefits
             {
               return VariationType.WithDeductibles;
             }
-            else if (this.Liabilities.All(l => (l.Id == "singleDed" || l.Id == "familyDed") && !IsNumericValue(l.Value)))
+            else if (this.Liabilities.Where(l => l.Id == "singleDed" || l.Id == "familyDed").All(l => !IsNumericValue(l.Value)))
             {
               return VariationType.WithoutDeductibles;
             }
