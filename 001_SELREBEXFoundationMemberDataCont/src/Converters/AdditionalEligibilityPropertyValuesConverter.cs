@@ -52,9 +52,8 @@ namespace SELREBEX.Foundation.Member.DataContracts.Converters
         {
             // The cast throws if value is not this enum, so only enum values may be written.
             var propertyValue = (AdditionalEligibilityPropertyValues)value;
-            // Writes the enum's underlying value, not its name, so output text differs from the
-            // text read in.
-            writer.WriteValue(propertyValue);
+            // Writes the enum's name as text, so ReadJson maps it back to the same value.
+            writer.WriteValue(propertyValue.ToString());
         }
     }
 }
