@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Newtonsoft.Json;
 using SELREBEX.Foundation.Member.DataContracts.UserModels;
 
@@ -65,13 +66,13 @@ namespace SELREBEX.Foundation.Member.DataContracts.Converters
 
     private DateTime? ParseToDateTime(string dateTime)
     {
-      // TryParse uses the current culture, while writing always uses MM/dd/yyyy.
-      return DateTime.TryParse(dateTime, out var date) ? date : (DateTime?)null;
+      // TryParse uses the invariant culture, which reads month first to match MM/dd/yyyy.
+      return DateTime.TryParse(dateTime, CultureInfo.InvariantCulture, DateTimeStyles.None, out var date) ? date : (DateTime?)null;
     }
 
     private string ConvertToStrDateTime(DateTime? dateTime)
     {
-      return dateTime?.ToString("MM/dd/yyyy") ?? string.Empty;
+      return dateTime?.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture) ?? string.Empty;
     }
   }
 }
