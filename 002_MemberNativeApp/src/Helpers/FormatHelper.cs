@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Security;
 using System.Text.RegularExpressions;
 using System.Xml;
 using Member.NativeApp.Services;
@@ -21,8 +22,8 @@ namespace Member.NativeApp.Helpers
         {
             // arg is escaped so that regex characters are matched literally. Other braces in
             // sourceStr are still read by string.Format.
-            string formattedTextItemModified = Regex.Replace(sourceStr, Regex.Escape(arg), "{0}", RegexOptions.IgnoreCase);
-            string definedArg = ReplaceCaseInsensitive(sourceStr, arg);
+            string formattedTextItemModified = SecurityElement.Escape(Regex.Replace(sourceStr, Regex.Escape(arg), "{0}", RegexOptions.IgnoreCase));
+            string definedArg = SecurityElement.Escape(ReplaceCaseInsensitive(sourceStr, arg));
 
             return $@"<FormattedString><Span>{string.Format(interceptor, formattedTextItemModified, definedArg)}</Span></FormattedString>";
         }
