@@ -204,8 +204,8 @@ namespace Member.NativeApp.Tests
 
         [Theory]
         [InlineData(true, "== NoInternetConnectionPage")]
-        [InlineData(false, "== DescriptionTooltip: global.errorHandling.unexpectedErrorTitle")]
-        public void Menu_item_offline_waits_behind_the_no_internet_page_and_an_unknown_page_shows_the_error(bool offline, string shown)
+        [InlineData(false, "== HomePage")]
+        public void Menu_item_offline_waits_behind_the_no_internet_page_and_an_unknown_page_opens_home(bool offline, string shown)
         {
             using var app = SignedIn(data: offline ? null : d => AppSession.Edit(d, "content.json", "\"ContactUsPage\"", "\"ContactPage\""));
             app.Do("tap menu");

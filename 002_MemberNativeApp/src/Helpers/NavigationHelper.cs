@@ -53,8 +53,7 @@ namespace Member.NativeApp.Helpers
         {
             try
             {
-                // An unknown name gives a null type, which Resolve rejects, and that leads to the
-                // error modal.
+                // An unknown name gives HomePage.
                 Type pageType = UIMenuItem.GetTargetPageTypeByPageName( pageName );
 
                 object page = App.Container.Resolve( pageType );

@@ -17,9 +17,9 @@ namespace Member.NativeApp.Models
             try
             {
                 // The name must match a type name in that namespace. An unknown name makes
-                // Type.GetType return null rather than throw, so HomePage is used only when an
-                // exception occurs.
-                return Type.GetType("Member.NativeApp.Views." + pageName);
+                // Type.GetType return null rather than throw, so HomePage is used then as well as
+                // when an exception occurs.
+                return Type.GetType("Member.NativeApp.Views." + pageName) ?? typeof(HomePage);
             }
             catch (Exception exception)
             {
