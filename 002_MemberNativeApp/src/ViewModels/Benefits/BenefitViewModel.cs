@@ -280,7 +280,7 @@ namespace Member.NativeApp.ViewModels.Benefits
 
             // If no member's suffix matches the profile's, CurrentMember is null and the models
             // are built with null.
-            this.CurrentMember = extendedProfile.CoreEligibility.Members.FirstOrDefault(m => m.Suffix == basicProfile.MemberRelatedAccount.Suffix);
+            this.CurrentMember = extendedProfile.CoreEligibility.Members?.FirstOrDefault(m => m.Suffix == basicProfile.MemberRelatedAccount.Suffix);
             this.Members = extendedProfile.CoreEligibility.Members?.ToList();
             this.IsPriorElig = isPriorElig;
             this.ResetBenefitInfo();
