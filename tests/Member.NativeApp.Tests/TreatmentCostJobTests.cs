@@ -92,6 +92,10 @@ namespace Member.NativeApp.Tests
             Until(app, "tap claims.claimsLandingPage.filterView.title", "Entry: 11040");
             app.Do("type \"25 mi\" 5 mi");
             Assert.Contains("averageCost.page.cannotCreateEstimate", Until(app, "tap averageCost.filters.applyButton", "averageCost.page.cannotCreateEstimate"));
+
+            Until(app, "tap claims.claimsLandingPage.filterView.title", "Entry: 11040");
+            app.Do("tap Preferred Location");
+            Assert.Contains("[ ] (disabled)" + System.Environment.NewLine + "  Label: Preferred Location", app.Do("tap Center of Distinction"));
         }
 
         [Fact]

@@ -107,8 +107,8 @@ namespace Member.NativeApp.ViewModels.TreatmentCost
 
             Init();
 
-            // Call this in the background so that the UI renders in the meantime
-            Task.Run(() => SetRequestedData(filtersRequest));
+            // Call this after the constructor returns so that the UI renders in the meantime
+            Device.BeginInvokeOnMainThread(async () => await SetRequestedData(filtersRequest));
         }
 
         public AverageFiltersModel FiltersRequest
@@ -994,8 +994,8 @@ namespace Member.NativeApp.ViewModels.TreatmentCost
         }
 
         /// <summary>
-        /// Runs off the UI thread, started in the constructor. It restores the saved distance, or
-        /// 25 mi when none was saved. A saved distance not in TargetDistance leaves the current
+        /// Runs on the UI thread once the constructor has returned. It restores the saved distance,
+        /// or 25 mi when none was saved. A saved distance not in TargetDistance leaves the current
         /// index as it is.
         /// </summary>
         private async Task SetRequestedData(AverageFiltersModel filtersRequest)
@@ -1027,7 +1027,7 @@ namespace Member.NativeApp.ViewModels.TreatmentCost
         /// </summary>
         private void ShowAllFiltersIfNoSpecialtiesSelected()
         {
-            if (!SpecialtiesViewModel.GetSelectedItems().Any() && !EnhancedPrimaryCare.IsSelected)
+            if (!(SpecialtiesViewModel?.GetSelectedItems().Any() ?? false) && !EnhancedPrimaryCare.IsSelected)
             {
                 ShowAllFilters();
             }
@@ -1201,6 +1201,7 @@ namespace Member.NativeApp.ViewModels.TreatmentCost
                     || IsPlacesVisibility && item.AdditionalInfo.Contains("FSERV"))
                 {
                     item.SelectedClickAction = SelectDomesticNetworksSubItems;
+                    item.DeselectedClickAction = SelectDomesticNetworksSubItems;
                     // Sub-items are numbered in sequence right after Preferred Location. For
                     // example, if Preferred Location has Index 4, they get 5, 6, 7 and so on.
                     item.Index = index++;
