@@ -351,7 +351,7 @@ namespace Member.NativeApp.ViewModels.TreatmentCost
                 if (networkDataResponseModel == null)
                 {
                     networkDataResponseModel = await GetDomesticNetworksAsync();
-                    if (networkDataResponseModel.TotalRecords > 0)
+                    if (networkDataResponseModel?.TotalRecords > 0)
                     {
                         foreach (var item in networkDataResponseModel.NetworkData)
                         {
@@ -367,7 +367,7 @@ namespace Member.NativeApp.ViewModels.TreatmentCost
                 if (catalogDataResponseModel == null)
                 {
                     catalogDataResponseModel = await GetCatalogDataAsync();
-                    var catalog = catalogDataResponseModel.CatalogData;
+                    var catalog = catalogDataResponseModel?.CatalogData;
                     if (catalog != null && !string.IsNullOrWhiteSpace(Treatment.Id))
                     {
                         // Specialties and places are filtered to the current treatment and grouped
@@ -454,6 +454,9 @@ namespace Member.NativeApp.ViewModels.TreatmentCost
             }
             catch (Exception x)
             {
+                IsBusy = false;
+                IsSearchResultsLoading = false;
+                IsAverageCostLoading = false;
                 Device.BeginInvokeOnMainThread(async () => ErrorHandlerService.ShowExceptionStackTrace(x));
             }
         }
