@@ -93,7 +93,7 @@ namespace Member.NativeApp.Views
                             // Builds the display name from the first name plus the middle
                             // initial's first letter. For example, "Ana" with "Lee" gives "Ana
                             // L.", and "Ana" with a blank initial gives "Ana".
-                            claim.MemberName = $"{member.FName}{(string.IsNullOrWhiteSpace(member.MidInitial) ? string.Empty : $" {member.MidInitial[0]}.")}";
+                            claim.MemberName = $"{member?.FName}{(string.IsNullOrWhiteSpace(member?.MidInitial) ? string.Empty : $" {member.MidInitial[0]}.")}";
                         }
                         // Makes one member filter entry per distinct display name, in the order
                         // each name first appears in the response.
