@@ -105,7 +105,7 @@ namespace Member.NativeApp.Tests
             app.SignIn("jsmith", "Harbor#2024");
             app.Do("tap Benefits");
             app.Do("tap VIEW MEDICAL");
-            Until(app, "tap Diagnostic Tests", "benefits.benefitCoverageView.costEstimateLinkText");
+            Assert.Contains("benefits.benefitCoverageView.priorAuthorizationLinkText", Until(app, "tap Diagnostic Tests", "benefits.benefitCoverageView.costEstimateLinkText"));
             Assert.StartsWith("== TreatmentCostSelectPage: Diagnostic Tests", app.Do("tap benefits.benefitCoverageView.costEstimateLinkText"));
             var screen = app.Do("tap medicalCostEstimate.page.searchBarInstructions");
             Assert.Contains("Label: Cardiac Stress Test", screen);

@@ -69,7 +69,7 @@ namespace Member.NativeApp.Views.Componenets.Benefits
             BindingContext = viewModel;
 
             HideTitle = hideTitle;
-            HidePriorAuthorizationLink = true;
+            HidePriorAuthorizationLink = hideAuthorizationLink;
 
             // Defaults to true, so without TCN settings or a Medical product the cost estimate
             // link stays hidden.
