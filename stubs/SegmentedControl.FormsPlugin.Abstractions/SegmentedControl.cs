@@ -1,4 +1,4 @@
-// Stand-in for SegmentedControl.FormsPlugin: a row of buttons, one per option, raising ValueChanged with the chosen index, and with the starting one once shown (no registry serves it here).
+// Stand-in for SegmentedControl.FormsPlugin: a row of buttons, one per option, raising ValueChanged with the chosen index (no registry serves it here).
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -15,7 +15,7 @@ namespace SegmentedControl.FormsPlugin.Abstractions
         public static readonly BindableProperty SelectedSegmentProperty = BindableProperty.Create(nameof(SelectedSegment), typeof(int), typeof(SegmentedControl), 0, BindingMode.TwoWay, propertyChanged: SelectionChanged);
 
         IList<SegmentedControlOption> children;
-        bool quiet, shown;
+        bool quiet;
 
         public SegmentedControl() => Children = new ObservableCollection<SegmentedControlOption>();
 
@@ -44,16 +44,6 @@ namespace SegmentedControl.FormsPlugin.Abstractions
         }
 
         void OnChildrenChanged(object sender, NotifyCollectionChangedEventArgs e) => Build();
-
-        // Like the platform's control once it is drawn: the starting segment is reported after
-        // the view that holds it is built.
-        protected override void OnParentSet()
-        {
-            base.OnParentSet();
-            if (shown || Parent == null) return;
-            shown = true;
-            Device.BeginInvokeOnMainThread(() => ValueChanged?.Invoke(this, new ValueChangedEventArgs { NewValue = SelectedSegment }));
-        }
 
         static void Changed(BindableObject b, object o, object n) => ((SegmentedControl)b).Build();
 

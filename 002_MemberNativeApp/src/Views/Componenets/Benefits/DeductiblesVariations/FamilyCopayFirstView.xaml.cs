@@ -40,6 +40,8 @@ namespace Member.NativeApp.Views.Componenets.Benefits.DeductiblesVariations
             DeductiblePhaseAccountType.ValueChanged += DeductiblePhaseAccountType_ValueChanged;
             SecondPhaseAccountType.ValueChanged += SecondPhaseAccountType_ValueChanged;
             InitializeDescriptionsLabels();
+            DeductiblePhaseAccountType_ValueChanged(DeductiblePhaseAccountType, new ValueChangedEventArgs { NewValue = DeductiblePhaseAccountType.SelectedSegment });
+            SecondPhaseAccountType_ValueChanged(SecondPhaseAccountType, new ValueChangedEventArgs { NewValue = SecondPhaseAccountType.SelectedSegment });
         }        
 
         public bool IsCopayNew => viewModel.Model.IsCopayNew;
