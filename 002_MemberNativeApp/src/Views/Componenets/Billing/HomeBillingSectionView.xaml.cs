@@ -37,7 +37,7 @@ namespace Member.NativeApp.Views.Componenets.Billing
                 viewModel.IsBusy = true;
                 var response = await App.Container.Resolve<IRestClient>().PostAsync(UrlConstants.Billing.GetBillingActivity, null);
 
-                // A non-success status sets neither the model nor DataIsUnavailable.
+                // A non-success status sets DataIsUnavailable so the error message is shown.
                 if (response.IsSuccessStatusCode)
                 {
                     var str = await response.Content.ReadAsStringAsync();
@@ -61,6 +61,10 @@ namespace Member.NativeApp.Views.Componenets.Billing
                         // flag says.
                         PaymentOverdueBlock.IsVisible = false;
                     }
+                }
+                else
+                {
+                    viewModel.DataIsUnavailable = true;
                 }
             }
             catch (Exception e)
