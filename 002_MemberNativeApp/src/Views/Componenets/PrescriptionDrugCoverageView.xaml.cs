@@ -61,6 +61,10 @@ namespace Member.NativeApp.Views.Componenets
 
                     ViewModel.Initialize(rxContent);
                 }
+                else
+                {
+                    ViewModel.DataIsUnavailable = true;
+                }
 
             }
             catch (Exception ex)
