@@ -18,7 +18,17 @@ namespace Member.NativeApp.Views.Componenets.TreatmentCost
         /// </summary>
         private readonly TreatmentCostSearchViewModel viewModel;
 
-        public static readonly BindableProperty CategoryFilterProperty = BindableProperty.Create(nameof(CategoryFilter), typeof(string), typeof(TreatmentCostSearchViewModel), defaultValue: string.Empty, defaultBindingMode: BindingMode.OneWay);
+        public static readonly BindableProperty CategoryFilterProperty = BindableProperty.Create(nameof(CategoryFilter), typeof(string), typeof(TreatmentCostSearchViewModel), defaultValue: string.Empty, defaultBindingMode: BindingMode.OneWay, propertyChanged: OnCategoryFilterChanged);
+
+        private static void OnCategoryFilterChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            var view = bindable as TreatmentCostSearchView;
+            if (view != null && view.viewModel != null)
+            {
+                view.viewModel.CategoryFilter = (string)newValue;
+            }
+        }
+
         public string CategoryFilter
         {
             get
