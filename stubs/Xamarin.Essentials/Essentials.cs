@@ -134,6 +134,8 @@ namespace Xamarin.Essentials
     public readonly struct DisplayInfo
     {
         public double Width { get; }
+
+        public double Density { get; }
     }
 
     public static class DeviceDisplay

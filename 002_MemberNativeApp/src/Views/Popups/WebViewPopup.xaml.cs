@@ -23,7 +23,7 @@ namespace Member.NativeApp.Views.Popups
 
             // On iOS the width is pinned to the main display width; other platforms keep the
             // existing request.
-            WebView.WidthRequest = Device.RuntimePlatform =="iOS"? DeviceDisplay.MainDisplayInfo.Width: WebView.WidthRequest;
+            WebView.WidthRequest = Device.RuntimePlatform =="iOS"? DeviceDisplay.MainDisplayInfo.Width / DeviceDisplay.MainDisplayInfo.Density: WebView.WidthRequest;
             this.Title = title;
         }
 
