@@ -43,6 +43,7 @@ namespace Member.NativeApp.Views
 			if (labelMsg == null)
 			{
 				DisplayAlert("Error", "No Content Provider", "OK");
+				return;
 			}
 
 			// There is no default case, so on platforms other than Android and iOS the label stays
