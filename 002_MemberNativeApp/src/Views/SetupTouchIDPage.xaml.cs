@@ -40,6 +40,7 @@ namespace Member.NativeApp.Views
 			if (labelMsg == null)
 			{
 				DisplayAlert("Error", "No Content Provider", "OK");
+				return;
 			}
 
 			// Only Android and iOS add spans. Any other platform gets an empty label.
