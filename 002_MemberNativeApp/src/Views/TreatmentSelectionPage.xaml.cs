@@ -106,7 +106,7 @@ namespace Member.NativeApp.Views
                 // names that start with the term first, then names containing it, then names with
                 // a word (split on space or '/') starting with it, then alphabetical by SortField.
                 var filter = TreatmentsList.Where(x => x.Name.ToLower().Contains(searchitem)
-                    || x.ShortDesc.ToLower().Contains(searchitem) || x.Alias.Split('|').Any(y => y.Contains(searchitem))).OrderByDescending(x => x.Name.ToLower().IndexOf(searchitem) == 0)
+                    || x.ShortDesc.ToLower().Contains(searchitem) || x.Alias.Split('|').Any(y => y.ToLower().Contains(searchitem))).OrderByDescending(x => x.Name.ToLower().IndexOf(searchitem) == 0)
                                                                                             .ThenByDescending(x => x.Name.ToLower().Contains(searchitem))
                                                                                             .ThenByDescending(x => x.Name.ToLower().Split(' ', '/').Any(y => y.StartsWith(searchitem)))
                                                                                             .ThenBy(x => x.SortField.ToLower());

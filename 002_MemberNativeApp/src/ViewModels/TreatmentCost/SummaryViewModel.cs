@@ -4,8 +4,8 @@ using SELREBEX.Foundation.Member.DataContracts.TCN.Response;
 namespace Member.NativeApp.ViewModels.TreatmentCost
 {
     /// <summary>
-    /// A treatment as listed for selection. Alias holds the lower-case alias texts separated by '|',
-    /// so a lower-case search term can be matched against each part.
+    /// A treatment as listed for selection. Alias holds the alias texts separated by '|', so a
+    /// search term can be matched against each part.
     /// </summary>
     public class SummaryViewModel
     {
@@ -14,7 +14,7 @@ namespace Member.NativeApp.ViewModels.TreatmentCost
             Id = summary.Id;
             Name = summary.Name ?? string.Empty;
             ShortDesc = summary.ShortDesc ?? string.Empty;
-            Alias = string.Join("|", summary.Aliases?.TreatmentAliasVO?.Select(a => a.Text?.ToLower()) ?? Enumerable.Empty<string>());
+            Alias = string.Join("|", summary.Aliases?.TreatmentAliasVO?.Select(a => a.Text) ?? Enumerable.Empty<string>());
             SortField = Name;
         }
 
