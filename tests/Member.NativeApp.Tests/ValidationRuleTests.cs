@@ -10,10 +10,10 @@ namespace Member.NativeApp.Tests
     {
         [Theory]
         [InlineData("john.doe@example.com", true)]
-        [InlineData("abc@example.com", false)]
+        [InlineData("abc@example.com", true)]
         [InlineData("not an email", false)]
         [InlineData(" ", false)]
-        public void IsEmail_needs_a_parsable_address_with_a_user_of_four_or_more(string value, bool valid)
+        public void IsEmail_needs_a_parsable_address(string value, bool valid)
         {
             Assert.Equal(valid, new IsEmail().Validate(value));
         }

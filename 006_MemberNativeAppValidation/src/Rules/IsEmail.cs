@@ -32,7 +32,7 @@ namespace Member.NativeApp.Validation.Rules
                 // turns into false.
                 var email = new MailAddress(value);
 
-                if (email.User.Length < 4)
+                if (email.User.Length == 0)
                 {
                     return false;
                 }
