@@ -52,14 +52,14 @@ namespace Member.NativeApp.ViewModels
             // enough, and later entries cannot clear it.
             foreach (var productEligibility in this.Eligibility)
             {
-                // Both dates must be present, so an open-ended medical product with no term date
-                // does not count as active here, unlike in EligibilityHelper. A null Cat throws.
+                // The effective date must be present; an open-ended medical product with no term
+                // date counts as active. A null Cat throws.
                 // ToLower follows the current culture.
                 if (productEligibility.Cat.ToLower() == "medical" &&
                     productEligibility.EffDt.HasValue &&
-                    productEligibility.TermDt.HasValue &&
                     productEligibility.EffDt.Value <= DateTime.Now &&
-                    productEligibility.TermDt.Value >= DateTime.Now)
+                    (!productEligibility.TermDt.HasValue ||
+                    productEligibility.TermDt.Value >= DateTime.Now))
                 {
                     this.HasActiveMedicalProduct = true;
                 }
