@@ -530,15 +530,15 @@ namespace Member.NativeApp.ViewModels.Claims.MedicalClaims
         {
             try
             {
-                Device.BeginInvokeOnMainThread(async () =>
+                await Device.InvokeOnMainThreadAsync(async () =>
                 {
                     await PopupNavigation.Instance.PushAsync(new FormSubmissionLoading(), true);
                 });
 
                 var isSubmitted = await SubmitMedicalClaimForm();
 
-                // The popup is only popped if the stack is not empty. The push above is queued on
-                // the main thread, so it may not be on the stack yet when this check runs.
+                // The popup is only popped if the stack is not empty. The push above is awaited, so
+                // it is on the stack when this check runs.
                 if (PopupNavigation.Instance.PopupStack.Count > 0)
                 {
                     Device.BeginInvokeOnMainThread(async () =>
