@@ -41,13 +41,13 @@ namespace Member.NativeApp.Views.Componenets.Benefits
         {
             InitializeComponent();
 
-            // Not awaited, so it runs only until its first await; ViewModel is assigned below
-            // while the request is pending, and the catch and finally write to it.
-            InitializeModel();
-
             GenericViewModel<BenefitCatalogResponseModel> viewModel = new GenericViewModel<BenefitCatalogResponseModel>() { IsBusy = true };
             this.ViewModel = viewModel;
             this.BindingContext = viewModel;
+
+            // Not awaited, so it runs only until its first await; ViewModel is assigned above,
+            // because the catch and finally write to it even when the request fails at once.
+            InitializeModel();
         }
 
         public async Task InitializeModel()
