@@ -40,7 +40,6 @@ namespace Member.NativeApp.Views
             try
             {
                 var restClient = App.Container.Resolve<IRestClient>();
-                var email = "test@healthplan.example";
 
                 var response = await restClient.PostAsync(UrlConstants.Account.MatchProfileNadEmail, new { MemberId = viewModel.MemberId.Value, Suffix = viewModel.Suffix.Value, Email = email });
 

@@ -41,6 +41,7 @@ namespace Member.NativeApp.Views
     {
         #region Fields
         private EnterMemberIdPageViewModel viewModel;
+        private readonly string email;
         private EnterMemberIdPage Page;
         private Label DescriptionLabel;
         private StackLayout ValidationMessages;
@@ -60,6 +61,7 @@ namespace Member.NativeApp.Views
         public EnterMemberIdPage(string email)
         {
             InitializeComponent();
+            this.email = email;
 
             Page.On<iOS>().SetUseSafeArea(true);
 
