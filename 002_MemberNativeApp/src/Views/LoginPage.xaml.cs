@@ -805,6 +805,11 @@ namespace Member.NativeApp.Views
                         }
                     }
                 }
+                catch (Exception exception)
+                {
+                    viewModel.AuthenticationStatus = AuthStatus.Exception;
+                    ErrorHandlerService.ShowExceptionStackTrace(exception, null);
+                }
                 finally
                 {
                     IsBusy = false;
